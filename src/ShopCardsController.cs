@@ -1,0 +1,57 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class ShopCardsController : MonoBehaviour
+{
+    /// <summary>
+    /// Спрайты для новых карточек
+    /// </summary>
+    public Sprite[] ItemSprites;
+
+    /// <summary>
+    /// Контроллер хранения карточек
+    /// </summary>
+    public SlotController Slots;
+
+    public List<ShopCard> Cards;
+
+    [ContextMenu("ValidateCards")]
+    void ValidateCards()
+    {
+        var data = Resources.LoadAll<BasketData>("Baskets");
+        int i = 0;
+        foreach(var card in Cards)
+        {
+            card.Validate(data[i]);
+            i++;
+        }
+    }
+
+    public void Start()
+    {
+        Cards.ForEach(card =>
+        {
+            card.Init(_take, _put);
+        });
+        SetCardValues();
+    }
+
+    void _take()
+    {
+        Slots.ActiveHighlights(true);
+    }
+
+    public void SetCardValues()
+    {
+        Cards.ForEach(card =>
+        {
+            card.UpdateValues();
+        });
+    }
+
+    void _put(BasketData data)
+    {
+        Slots.SetCard(data);
+    }
+
+}
