@@ -73,7 +73,7 @@ public class BookScreen : ScreenBase
 
     public void BuyCurrent()
     {
-        GameValues.Diamonds += BookCost[BookRoulette.CurrentCharacter];
+        GameValues.Diamonds -= BookCost[BookRoulette.CurrentCharacter];
 
         BookController.Instance.currentBook = BookController.Instance.Books[BookRoulette.CurrentCharacter];
 
@@ -98,9 +98,9 @@ public class BookScreen : ScreenBase
         // Purchase is tested by whether the key exists, not by its value.
         if (PlayerPrefs.HasKey("Bought Book " + currentBook._bookName))
         {
-            // While "Breeding" is nonzero, the book is displayed but not made current or saved as
+            // While the current room breeds, the book is displayed but not made current or saved as
             // "Current Book".
-            if (PlayerPrefs.GetInt("Breeding", 0) == 0)
+            if (PlayerPrefs.GetInt(RoomController.Instance.CurrentRoom.RoomName + " Breeding", 0) == 0)
             {
                 CatController.Instance.currentBook = currentBook;
                 RoomController.Instance.CurrentRoom.LocalShelf.SetPosition(Vector2.zero);

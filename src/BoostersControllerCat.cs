@@ -99,7 +99,7 @@ public class BoostersControllerCat : MonoBehaviour
             {
                 if(room.IsBreeding)
                 {
-                    room.TimeEnd.AddSeconds(-(room.TimeEnd - DateTime.Now).TotalSeconds / 5);
+                    room.TimeEnd = room.TimeEnd.AddSeconds(-(room.TimeEnd - DateTime.Now).TotalSeconds / 5);
                 }
             }
         }
@@ -132,6 +132,7 @@ public class BoostersControllerCat : MonoBehaviour
         }
         var savedBinary = Convert.ToInt64(savedString);
         EndTime = DateTime.FromBinary(savedBinary);
+        GameValues.CurrentBooster = booster % 3;
         IsBoosting = true;
 
         RoomController.Instance.CurrentRoom.UpdateBoosterState();

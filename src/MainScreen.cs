@@ -49,7 +49,7 @@ public class MainScreen : ScreenBase
     }
     public void ShowMagic()
     {
-        RoomController.Instance.CurrentRoom.ShowGetReward();
+        RoomController.Instance.CurrentRoom.ShowMagic();
     }
 
     public void HideForRewards()

@@ -113,7 +113,7 @@ public class RoomsPanel : MonoBehaviour {
             }
         }
 
-        roomButtons[roomController.CurrentRoomIndex].SetSelection(false);
+        roomButtons[roomController.CurrentRoomIndex].SetSelection(true);
     }
 
     public void SetButtonVisible(bool visible)

@@ -59,6 +59,10 @@ public class ScreenControllerCat : MonoBehaviour {
         }
         Instance.mainScreen.Tutorial_ShowCat();
         Instance.chest.SetActive(true);
+        if (PlayerPrefs.GetInt("Last Day") != System.DateTime.Today.DayOfYear)
+        {
+            dailyScreen.Show();
+        }
         
         topBar.Show();
 

@@ -352,7 +352,7 @@ public class Topbar : MonoBehaviour
     }
     public void CancelNotifyFullEssence(int id)
     {
-        LocalNotification.CancelNotification(2);
+        LocalNotification.CancelNotification(id);
     }
 
     /// <summary>

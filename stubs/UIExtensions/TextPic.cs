@@ -1,0 +1,17 @@
+// Stand-in for the UI extension library's TextPic (a Text with inline pictures and links): only its link-click event.
+using System;
+using UnityEngine.Events;
+
+namespace UnityEngine.UI.Extensions
+{
+    public class TextPic : Text
+    {
+        [Serializable]
+        public class HrefClickEvent : UnityEvent<string>
+        {
+        }
+
+        /// <summary>Raised with a link's name when the player taps it.</summary>
+        public UnityEvent<string> onHrefClick = new HrefClickEvent();
+    }
+}
