@@ -22,6 +22,11 @@ public static class Scene
     static readonly List<Component> _made = new List<Component>();
     // Fields that the scene leaves empty: the scripts set them while the game runs.
     static readonly string[] _leftEmpty = { "LastPlate", "ActiveSlot", "CurrentRoom", "booster" };
+    // Parts that the scene keeps hidden until the scripts show them.
+    static readonly string[] _startInactive = { "ButtonStart", "GR_ImageDark", "GR_ImageLight", "GR_Button", "GR_MagicLights",
+        "GR_MagicBasket", "GR_Particles", "flyingEssence", "BoosterRegion", "ImportantShop", "ImportantBook", "BackButton",
+        "DarkOverlay", "CloudReward", "MinigameTutorial", "CloseMiniGameButton", "CloseButton", "ConnectGameTip", "Shine",
+        "MoneyText", "reasonWindow", "Essense1", "Essense2", "NotInternetPopup", "VAButton", "NoAdsPopup", "notEnoughCrystal" };
 
     public static void Build()
     {
@@ -48,10 +53,8 @@ public static class Scene
         var breeding = Add<BreedingController>("BreedingController");
         breeding.NotificationIcon = Blank("NotificationIcon").texture;
         Add<UAWrap>("UAWrap");
-        var audio = Go("Audio");
-        audio.AddComponent<AudioSource>();
-        audio.AddComponent<SoundPlayer>();
-        audio.AddComponent<MusicPlayer>();
+        Add<SoundPlayer>("Sound");
+        Add<MusicPlayer>("Music");
         Add<Finger>("Finger");
         Add<ProbabiltyPanel>("ProbabilityPanel");
 
@@ -70,11 +73,11 @@ public static class Scene
             room.LocalShelf = Add<ShelfController>("Shelf", room.transform);
             room.LocalShelf.gameObject.AddComponent<ScrollRect>().onValueChanged.AddListener(room.LocalShelf.ScrollChangeListener);
             room.LocalShelf.CatPrefab = shelfCat.gameObject;
-            room.Shaman = Add<Image>("Shaman", room.transform);
+            room.Shaman = Add<Image>("Shaman", room.transform, false);
             room.Shaman.gameObject.AddComponent<ShamanController>();
             room.ShamanArmLeft = Add<Image>("ShamanArmLeft", room.Shaman.transform);
             room.ShamanArmRight = Add<Image>("ShamanArmRight", room.Shaman.transform);
-            room.TimerObject = Add<SpeedUpController>("Timer", room.transform);
+            room.TimerObject = Add<SpeedUpController>("Timer", room.transform, false);
             Add<Text>("Time", room.TimerObject.transform);
             Add<Text>("Minus", room.TimerObject.transform);
             roomController.Rooms[i] = room;
@@ -93,7 +96,7 @@ public static class Scene
             Add<Image>("Basket", slot.transform);
             Add<Button>("Buy", slot.transform);
             Add<Text>("Price", slot.transform);
-            Go("Highlight", slot.transform);
+            Go("Highlight", slot.transform, false);
             slot.Number = i;
             slot.SlotController = slots;
             slot.Validate(GameData.instance.slots[i]);
@@ -123,7 +126,7 @@ public static class Scene
             var button = Add<PanelSlotRoom>("Room" + i, roomsPanel.transform);
             Add<Image>("Basket", button.transform);
             Add<Text>("State", button.transform);
-            Go("Selection", button.transform);
+            Go("Selection", button.transform, false);
             Go("Lock", button.transform);
         }
         roomsPanel.Validate();
@@ -161,13 +164,20 @@ public static class Scene
         // The book screen: the roulette of books and the cat buttons.
         var books = Add<BookScreen>("Books", null, false);
         books.BookCost = new[] { 0, 15, 30 };
-        books.CatsContainer = Go("Cats", books.transform).transform;
+        books.Book = Go("Book", books.transform);
+        books.CatsContainer = Go("Cats", books.Book.transform).transform;
+        books.BuyBook = Go("BuyBook", books.transform);
+        books.ShamanImage = Add<Image>("ShamanImage", books.BuyBook.transform);
+        books.ShamanHand1 = Add<Image>("ShamanHand1", books.BuyBook.transform);
+        books.ShamanHand2 = Add<Image>("ShamanHand2", books.BuyBook.transform);
+        books.BookCostText = Add<Text>("BookCostText", books.BuyBook.transform);
+        books.BookName = Add<Text>("BookName", books.BuyBook.transform);
         for (int i = 0; i < 8; i++)
         {
             var button = Add<CatButton>("Cat" + i, books.CatsContainer);
             button.gameObject.AddComponent<Button>();
             Add<Text>("Name", button.transform);
-            Go("New", button.transform);
+            Add<Image>("New", button.transform).sprite = Blank("New");
         }
         Call(books, "ValidateButtons");
         var roulette = Add<Roulette>("Roulette", books.transform);
@@ -250,7 +260,9 @@ public static class Scene
         controller.mainScreen = Add<MainScreen>("MainScreen");
         controller.currentScreen = controller.mainScreen;
         controller.bubbleGameScreen = Add<BubbleUI>("BubbleGame", null, false);
-        Add<NewBookPanel>("NewBookPanel").transform.position = new Vector3(-10, 0, 0);
+        var newBook = Add<NewBookPanel>("NewBookPanel");
+        newBook.transform.position = new Vector3(-10, 0, 0);
+        newBook.BookSprite = Pages("NewBook", 3);
         var settings = Add<SettingsScreen>("Settings", null, false);
         settings.SoundTab = Add<LocalTab>("SoundTab", settings.transform);
         var daily = Add<DailyScreen>("DailyScreen", null, false);
@@ -371,15 +383,16 @@ public static class Scene
             return Blank(name).texture;
         if (type == typeof(AudioClip))
             return new AudioClip { name = name };
+        bool active = !_startInactive.Contains(name) || name == "MoneyText" && !(owner is DailyScreen);
         if (type == typeof(GameObject))
-            return Go(name, owner.transform).AddComponent<Image>().gameObject;
+            return Go(name, owner.transform, active).AddComponent<Image>().gameObject;
         if (type == typeof(Transform) || type == typeof(RectTransform))
-            return Go(name, owner.transform).transform;
+            return Go(name, owner.transform, active).transform;
         if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract)
             return null;
         if (_shared.TryGetValue(type, out var shared) && type.Assembly != typeof(GameObject).Assembly)
             return shared;
-        return Add(type, name, owner.transform, true);
+        return Add(type, name, owner.transform, active);
     }
 
     static void Call(object target, string method, params object[] args)
