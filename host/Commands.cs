@@ -69,14 +69,18 @@ public static class Commands
 
     /// <summary>
     /// What a button's OnClick does: the method (or property setter) of the first component that
-    /// has it, with an int, float, string or object-path argument.
+    /// has it ("Type.Method": of that component), with an int, float, "x,y[,z]", string or
+    /// object-path argument; else the game's extension method of that name on the object.
     /// </summary>
     static string Call(GameObject target, string name, string argument)
     {
+        var parts = name.Split('.');
         foreach (var component in target.GetComponents<Component>())
         {
+            if (parts.Length > 1 && component.GetType().Name != parts[0])
+                continue;
             var method = component.GetType().GetMethods(Members)
-                .FirstOrDefault(m => m.Name == name && m.GetParameters().Length <= 1 && (argument == null || m.GetParameters().Length == 1));
+                .FirstOrDefault(m => m.Name == parts[parts.Length - 1] && m.GetParameters().Length <= 1 && (argument == null || m.GetParameters().Length == 1));
             if (method == null)
                 continue;
             var parameters = method.GetParameters();
@@ -84,7 +88,13 @@ public static class Commands
             var result = method.Invoke(component, args);
             return result == null || result is System.Collections.IEnumerator ? string.Empty : result.ToString();
         }
-        return "no method " + name + " on " + target.name;
+        var extension = typeof(GameData).Assembly.GetTypes().Where(t => t.IsAbstract && t.IsSealed).SelectMany(t => t.GetMethods())
+            .FirstOrDefault(m => m.Name == name && m.GetParameters().Length == 1 && m.IsDefined(typeof(System.Runtime.CompilerServices.ExtensionAttribute)));
+        if (extension == null)
+            return "no method " + name + " on " + target.name;
+        var type = extension.GetParameters()[0].ParameterType;
+        extension.Invoke(null, new[] { type.IsInstanceOfType(target) ? target : (object)target.GetComponent(type) });
+        return string.Empty;
     }
 
     static object Convert(string argument, Type type)
@@ -97,6 +107,11 @@ public static class Commands
             return new object[] { Find(argument).GetComponents<MonoBehaviour>().First(c => c.GetType().Assembly != typeof(GameObject).Assembly) };
         if (argument == null)
             return type.IsValueType ? Activator.CreateInstance(type) : null;
+        if (type == typeof(Vector2) || type == typeof(Vector3))
+        {
+            var v = argument.Split(',').Select(f => float.Parse(f, System.Globalization.CultureInfo.InvariantCulture)).Concat(new[] { 0f }).ToArray();
+            return type == typeof(Vector2) ? (object)new Vector2(v[0], v[1]) : new Vector3(v[0], v[1], v[2]);
+        }
         return System.Convert.ChangeType(argument, type, System.Globalization.CultureInfo.InvariantCulture);
     }
 
@@ -153,6 +168,12 @@ public static class Commands
             var value = graphic is Text label ? "\"" + label.text + "\"" : graphic is Image image && image.sprite != null ? "[" + image.sprite.name + "]" : null;
             if (value != null)
                 text.Append(Environment.NewLine + "  " + Relative(graphic.transform, target.transform) + ": " + value);
+        }
+        // The world-space pictures: the memory cards and the connect plates.
+        foreach (var sprite in target.GetComponentsInChildren<SpriteRenderer>())
+        {
+            if (sprite.enabled && sprite.sprite != null && IsShown(sprite.transform, target.transform))
+                text.Append(Environment.NewLine + "  " + Relative(sprite.transform, target.transform) + ": [" + sprite.sprite.name + "]");
         }
         return text.ToString();
     }

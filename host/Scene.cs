@@ -34,6 +34,8 @@ public static class Scene
         _shared.Clear();
         _made.Clear();
         Engine.BeginLoad();
+        // The GameData asset's lists, as its editor helper fills them from Resources.
+        GameData.instance.Init();
 
         var camera = Add<Camera>("Main Camera");
         camera.orthographic = true;
@@ -95,7 +97,7 @@ public static class Scene
             Add<Image>("Lock", slot.transform);
             Add<Image>("Basket", slot.transform);
             Add<Button>("Buy", slot.transform);
-            Add<Text>("Price", slot.transform);
+            Add<Text>("Price", slot.transform).text = GameData.instance.slots[i].Price.ToString();
             Go("Highlight", slot.transform, false);
             slot.Number = i;
             slot.SlotController = slots;
@@ -119,7 +121,8 @@ public static class Scene
             cards.Cards.Add(card);
         }
         Call(cards, "ValidateCards");
-        var roomsHolder = Go("RoomsPanel", shop.BasketPage.transform).transform;
+        // The rooms panel sits on the main screen: the top bar shows and hides it.
+        var roomsHolder = Go("RoomsPanel").transform;
         var roomsPanel = Add<RoomsPanel>("Buttons", roomsHolder);
         for (int i = 0; i < 3; i++)
         {
@@ -146,7 +149,7 @@ public static class Scene
         }
         Add<ActivateBoosterPanel>("ActivateBoosterPanel", boosters.transform, false);
 
-        var inapp = Add<InappScreen>("InApp", shop.transform, false);
+        var inapp = Add<InappScreen>("InApp", null, false);
         shop.InAppPage = inapp;
         var items = new List<IAPItem>();
         foreach (var data in GameData.instance.IAPItemsData)
@@ -265,6 +268,8 @@ public static class Scene
         newBook.BookSprite = Pages("NewBook", 3);
         var settings = Add<SettingsScreen>("Settings", null, false);
         settings.SoundTab = Add<LocalTab>("SoundTab", settings.transform);
+        // The no-ads popup is a screen of its own: the settings screen hides itself as it opens it.
+        Set(settings, "NoAdsPopup", Go("NoAdsPopup", null, false));
         var daily = Add<DailyScreen>("DailyScreen", null, false);
         var boxes = Go("Boxes", daily.transform).transform;
         daily.BoxBasic = Add<Image>("BoxBasic", boxes);
@@ -291,6 +296,7 @@ public static class Scene
             var booster = Add<Booster>(name, boosterRoot);
             Set(booster, "boosterName", name);
             booster.price = 6;
+            booster.BoosterImage = Blank(name);
         }
         Add<BoosterInfoPanel>("BoosterInfoPanel", null, false);
 

@@ -106,6 +106,8 @@ public class BreedingController : MonoBehaviour
     /// </summary>
     void Update()
     {
+        // The booster's end is checked by its shop page, whose Update runs only while it shows.
+        ScreenControllerCat.Instance.shop.BoosterPage.Update();
         foreach (var room in RoomController.Instance.Rooms)
         {
             if (room.IsBreeding && GameValues.Playing == false)

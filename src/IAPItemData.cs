@@ -13,11 +13,7 @@ public class IAPItemData : ScriptableObject
 
     public void Buy(Action OnBuyAction)
     {
-        if(OnBuyAction != null)
-        {
-            OnBuyAction();
-        }
-        purchaseInfo.Buy();
+        purchaseInfo.Buy(OnBuyAction);
     }
 
     public void ValidatePrice(Text price)

@@ -276,6 +276,8 @@ public class RewardScreen : ScreenBase
     {
         ScreenControllerCat.Instance.RateUsWindow.Show();
         GameValues.Diamonds += _essenseReward;
+        // The book progress on the top bar follows the cats this reward opened.
+        ScreenControllerCat.Instance.topBar.UpdateBookState();
         Hide();
     }
 

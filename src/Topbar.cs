@@ -266,8 +266,8 @@ public class Topbar : MonoBehaviour
     }
 
     /// <summary>
-    /// Credits every full restore period that passed, e.g. after a long absence. Nothing is added
-    /// when hearts are already at max or no timer runs.
+    /// Credits every full restore period that passed, e.g. after a long absence, up to maxHearts.
+    /// Nothing is added when hearts are already at max or no timer runs.
     /// </summary>
     private void CheckCicles()
     {
@@ -279,6 +279,13 @@ public class Topbar : MonoBehaviour
 
 
         var fullCicles = MyTimer.CustomeTimeGetFullCiclesWithReSetTimer(MyTimer.heartKey);
+        // No more than the missing hearts; once full, the timer stops as in OrdinaryCheckHeartTimer.
+        var missing = GameValues.maxHearts - PlayerData.ResourcesData.GetCurrencyAmount(CurrencyType.Heart);
+        if (fullCicles >= missing)
+        {
+            fullCicles = missing;
+            MyTimer.StopCustomeTimer(MyTimer.heartKey);
+        }
         PlayerData.ResourcesData.AddCurency(CurrencyType.Heart, fullCicles);
 
     }

@@ -26,9 +26,16 @@ namespace Dordevel.Purchasing
             return true;
         }
 
-        /// <summary>The store never charges: every purchase fails (onFail, when given) and is logged.</summary>
+        /// <summary>The store never charges: every purchase not yet owned fails (onFail, when given) and is logged.</summary>
         public void Buy(string productId, Action onSuccess = null, Action onFail = null)
         {
+            // Only a product already paid for (a receipt that a test's own call set) goes through.
+            if (_storeController.products.WithID(productId).hasReceipt)
+            {
+                Debug.Log("Purchaser: " + productId + " is already owned");
+                onSuccess?.Invoke();
+                return;
+            }
             Debug.Log("Purchaser: buy " + productId + " failed: the store does not charge");
             onFail?.Invoke();
         }

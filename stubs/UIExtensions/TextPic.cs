@@ -13,5 +13,11 @@ namespace UnityEngine.UI.Extensions
 
         /// <summary>Raised with a link's name when the player taps it.</summary>
         public UnityEvent<string> onHrefClick = new HrefClickEvent();
+
+        /// <summary>The host's tap on the link of that name: raised as the library's click on a link raises it.</summary>
+        public void ClickHref(string hrefName)
+        {
+            onHrefClick.Invoke(hrefName);
+        }
     }
 }

@@ -188,13 +188,13 @@ public class Plate:MonoBehaviour
                 return;
             
                 _controller.CurrentType = myType;
-                _controller.Paths[myColorIndex].Add(this);
                 if (_controller.Drawing)
                 {
                     // Reaching a piece of the start type closes the path and checks for a win; any
                     // other piece erases the started path.
                     if (_controller.StartType == myType)
                     {
+                        _controller.Paths[myColorIndex].Add(this);
                         _controller.Drawing = false;
                         if (_controller.CheckWin())
                         {
@@ -210,7 +210,8 @@ public class Plate:MonoBehaviour
                         }
                         _controller.Paths[i].Clear();
                         _controller.Drawing = false;
-
+                        // The wrong piece joins no path (it may close one of its own colour already).
+                        return;
                     }
                 }
                 _controller.StartType = myType;
