@@ -26,7 +26,7 @@ public static class Scene
     static readonly string[] _startInactive = { "ButtonStart", "GR_ImageDark", "GR_ImageLight", "GR_Button", "GR_MagicLights",
         "GR_MagicBasket", "GR_Particles", "flyingEssence", "BoosterRegion", "ImportantShop", "ImportantBook", "BackButton",
         "DarkOverlay", "CloudReward", "MinigameTutorial", "CloseMiniGameButton", "CloseButton", "ConnectGameTip", "Shine",
-        "MoneyText", "reasonWindow", "Essense1", "Essense2", "NotInternetPopup", "VAButton", "NoAdsPopup", "notEnoughCrystal" };
+        "MoneyText", "reasonWindow", "Essense1", "Essense2", "NotInternetPopup", "VAButton", "notEnoughCrystal" };
 
     public static void Build()
     {
