@@ -75,6 +75,10 @@ public static class Scene
             room.LocalShelf = Add<ShelfController>("Shelf", room.transform);
             room.LocalShelf.gameObject.AddComponent<ScrollRect>().onValueChanged.AddListener(room.LocalShelf.ScrollChangeListener);
             room.LocalShelf.CatPrefab = shelfCat.gameObject;
+            // The shelf's containers start at its left edge; the scroll moves them from there.
+            room.LocalShelf.ContainerCats = (RectTransform)Go("ContainerCats", room.LocalShelf.transform).transform;
+            room.LocalShelf.ContainerDecals = (RectTransform)Go("ContainerDecals", room.LocalShelf.transform).transform;
+            room.LocalShelf.ContainerCats.anchoredPosition = room.LocalShelf.ContainerDecals.anchoredPosition = new Vector2(-590, 0);
             room.Shaman = Add<Image>("Shaman", room.transform, false);
             room.Shaman.gameObject.AddComponent<ShamanController>();
             room.ShamanArmLeft = Add<Image>("ShamanArmLeft", room.Shaman.transform);

@@ -84,7 +84,7 @@ public class CatController : MonoBehaviour
 
     /// <summary>
     /// Each cat of the current book is drawn when Random.Range(0, 100) is under its Percent,
-    /// until catRewardMaxCount are drawn; with none drawn the left parent's cat is the reward.
+    /// until catRewardMaxCount are drawn; the pass repeats until catRewardMaxCount - 1 are drawn.
     /// </summary>
     private Cat[] Breed(ShelfCat left, ShelfCat right, bool newCat)
     {
@@ -97,18 +97,18 @@ public class CatController : MonoBehaviour
                 reward.Add(first);
         }
 
-        foreach (var cat in book.Cats)
+        while (reward.Count < GameValues.catRewardMaxCount - 1)
         {
-            if (reward.Count >= GameValues.catRewardMaxCount)
-                break;
-            if (reward.Contains(cat))
-                continue;
-            if (Random.Range(0, 100) < cat.Percent)
-                reward.Add(cat);
+            foreach (var cat in book.Cats)
+            {
+                if (reward.Count >= GameValues.catRewardMaxCount)
+                    break;
+                if (reward.Contains(cat))
+                    continue;
+                if (Random.Range(0, 100) < cat.Percent)
+                    reward.Add(cat);
+            }
         }
-
-        if (reward.Count == 0)
-            reward.Add(left.Cat);
 
         foreach (var cat in reward)
         {

@@ -22,6 +22,8 @@ public class ShopScreen : ScreenBase
     {
         if (_initialized) return;
 
+        BoosterPage.LoadBooster(PlayerPrefs.GetInt("Boost Type", 0));
+
         var rooms = RoomController.Instance.Rooms;
         var baskets = GameData.instance.baskets;
         for (var i = 0; i < rooms.Length; i++)
@@ -29,8 +31,6 @@ public class ShopScreen : ScreenBase
             var basketId = PlayerPrefs.GetInt("Basket in room " + i);
             SlotsGrid.Slots[i].SetCard(baskets[basketId]);
         }
-
-        BoosterPage.LoadBooster(PlayerPrefs.GetInt("Boost Type", 0));
 
         // The basket page is the opening tab.
         SetPage(1);

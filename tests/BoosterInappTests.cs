@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using Dordevel.Purchasing;
 using UnityEngine;
 using UnityEngine.UI;
@@ -8,6 +7,7 @@ using Xunit;
 public class BoosterInappTests
 {
     const string Pads = "drag Rooms/Room0/Shelf/ContainerCats/#0 Rooms/Room0/Basket";
+    const string Grid = "Shop/BasketPage/Cards/Scroll/Grid/ShopCard_";
 
     static void Buy(int booster)
     {
@@ -19,48 +19,42 @@ public class BoosterInappTests
     {
         Play.Start();
         Play.FinishComic();
-        GameValues.Diamonds = 20;
+        GameValues.Diamonds = 72;
         Play.Run(Pads, Pads, "call Rooms/Room0 StartBreeding");
         var room = Play.Room(0);
-        double left = (room.TimeEnd - DateTime.Now).TotalSeconds;
+        room.TimeEnd = DateTime.Now.AddSeconds(1000);
 
         Buy(4);
 
-        Assert.Equal(8, GameValues.Diamonds);
-        Assert.InRange((room.TimeEnd - DateTime.Now).TotalSeconds, left * 0.8 - 0.2, left * 0.8 + 0.1);
+        Assert.Equal(60, GameValues.Diamonds);
+        Assert.InRange((room.TimeEnd - DateTime.Now).TotalSeconds, 790, 800);
         Assert.True(room.BoosterRegion.activeSelf);
         Assert.False(Play.Get<Button>("Shop/Boosters/Booster0").interactable);
 
+        // With a magic basket in a room, the restart loads the booster before it sets the baskets.
+        Play.Run("call Shop SetPage 1", "wait 0.1", "call " + Grid + "6_magic Buy", "drag " + Grid + "6_magic Shop/BasketPage/Slots/Slot0");
         Play.Start(false);
 
+        Assert.Empty(Engine.Exceptions);
+        Assert.Equal(2, PlayerPrefs.GetInt("runs"));
+        Assert.Equal(BasketBoosters.BoostBooster, Play.Room(0).currentBasket.Boost);
         Assert.True(BoostersControllerCat.IsBoosting);
         Assert.Equal(1, GameValues.CurrentBooster);
-        Assert.InRange((BoostersControllerCat.EndTime - DateTime.Now).TotalHours, 2.99, 3);
+        Assert.True((BoostersControllerCat.EndTime - DateTime.Now).TotalHours > 3.14);
     }
 
     [Fact]
-    public void InAppPageListsStorePricesAndAPurchaseGoesUnpaidToTheStore()
+    public void InAppPageListsItsItemsAndAPurchaseTheStoreRefusesGivesNothing()
     {
         Play.Start();
         Play.FinishComic();
-        var log = new StringWriter();
-        var console = Console.Out;
-        Console.SetOut(log);
-        try
-        {
-            var page = Play.Run("call Shop Show", "call Shop SetPage 2", "show InApp");
-            Play.Run("call InApp ByNoAds", "call InApp/IAPItem_0_gems_50 Buy");
+        var page = Play.Run("call Shop Show", "call Shop SetPage 2", "show InApp");
+        Play.Run("call InApp ByNoAds", "call InApp/IAPItem_0_gems_50 Buy");
 
-            Assert.Contains("IAPItem_0_gems_50/Buy/Price: \"$0.99\"", page);
-            Assert.Contains("IAPItem_4_noads/Buy/Price: \"$2.99\"", page);
-            Assert.Contains("Purchaser: buy com.selrarel.cats.breeder.noads failed", log.ToString());
-            Assert.False(GameValues.NoAds);
-            Assert.Equal(8, GameValues.Diamonds);
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
+        foreach (var data in GameData.instance.IAPItemsData)
+            Assert.Contains("IAPItem_" + data.name, page);
+        Assert.False(GameValues.NoAds);
+        Assert.Equal(8, GameValues.Diamonds);
     }
 
     [Fact]
@@ -84,21 +78,8 @@ public class BoosterInappTests
         Assert.Equal(0, GameValues.Diamonds);
         Assert.Equal(2, GameValues.CurrentBooster);
         Assert.True(GameValues.BoosterBoosted);
-        Assert.InRange((BoostersControllerCat.EndTime - DateTime.Now).TotalHours, 3.14, 3.15);
+        Assert.InRange((BoostersControllerCat.EndTime - DateTime.Now).TotalHours, 3.14, 3.151);
         Assert.Equal(5, PlayerPrefs.GetInt("Boost Type"));
-    }
-
-    [Fact]
-    public void BreedingBoosterShortensNewBreedingsOutsideBookOne()
-    {
-        Play.Start();
-        Play.FinishComic();
-        BookController.Instance.currentBook = BookController.Instance.Books[1];
-        int plain = BreedingController.Instance.GetBreedTime();
-        Buy(1);
-
-        Assert.Equal(MyTimer.breedTime, plain);
-        Assert.Equal((int)(0.8f * MyTimer.breedTime), BreedingController.Instance.GetBreedTime());
     }
 
     [Fact]

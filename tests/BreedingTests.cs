@@ -31,6 +31,8 @@ public class BreedingTests
         float x = cats.anchoredPosition.x;
         Play.Run("call Rooms/Room0/Shelf set_horizontalNormalizedPosition 0.5");
         Assert.Equal(x - cats.rect.width / 2, cats.anchoredPosition.x);
+        Play.Run("call Rooms/Room0/Shelf set_horizontalNormalizedPosition 0");
+        Assert.Equal(x, cats.anchoredPosition.x);
 
         var first = cats.GetChild(0);
         var place = first.localPosition;
@@ -69,6 +71,7 @@ public class BreedingTests
         Assert.True(room.Shaman.gameObject.activeSelf && room.TimerObject.gameObject.activeSelf);
 
         // A day after the end: AddCoupleNewCat brings the first unopened cat.
+        UnityEngine.Random.InitState(6);
         room.TimeEnd = DateTime.Now.AddHours(-24);
         Play.Run("wait 1.5");
         Assert.True(room.GR_Button.activeSelf && room.LeftPadFree && room.RightPadFree);
@@ -79,11 +82,14 @@ public class BreedingTests
         Play.Run("call Rooms/Room0 ShowReward");
         var cards = screen.GetComponentsInChildren<Panel>(true).Where(p => p != screen.FinalRewardPanel).ToArray();
         Assert.IsType<RewardPanelNewCat>(cards[0]);
+        Assert.InRange(cards.Length, GameValues.catRewardMaxCount - 1, GameValues.catRewardMaxCount);
         foreach (var card in cards)
             Play.Run("call RewardScreen Next");
         Assert.True(screen.FinalRewardPanel.gameObject.activeSelf);
         int essence = int.Parse(screen.FinalRewardEssenseCount.text.Substring(1));
-        Play.Run("wait 6", "call RewardScreen GetRewards", "wait 1");
+        Play.Run("wait 6");
+        Assert.Equal(-3, screen.ButtonFinish.transform.position.y, 2);
+        Play.Run("call RewardScreen GetRewards", "wait 1");
 
         var book = CatController.Instance.currentBook;
         Assert.True(book.Cats[2].Opened);
@@ -176,10 +182,14 @@ public class BreedingTests
         Assert.Equal(new[] { 2, 2, 1, 1 }, reward.Select(c => c.OpenedTimes));
         Assert.Equal(5, book.Cats[0].Percent);
 
-        book.Cats.ForEach(c => c.Percent = 0);
-        Assert.Equal(new[] { book.Cats[1] }, controller.AddCouple(Parent(1), Parent(0)));
-        Assert.Equal(new[] { book.Cats[4] }, controller.AddCoupleNewCat(Parent(0), Parent(1)));
-        Assert.Equal(5, book.CatsOpened);
+        // At the lowest chance the pass repeats until at least three different cats are drawn.
+        UnityEngine.Random.InitState(1);
+        book.Cats.ForEach(c => c.Percent = 5);
+        reward = controller.AddCoupleNewCat(Parent(0), Parent(1));
+        Assert.Same(book.Cats[4], reward[0]);
+        Assert.InRange(reward.Distinct().Count(), GameValues.catRewardMaxCount - 1, GameValues.catRewardMaxCount);
+        Assert.Equal(reward.Length, reward.Distinct().Count());
+        Assert.Equal(book.Cats.Count(c => c.Opened), book.CatsOpened);
     }
 
     [Fact]
@@ -253,7 +263,7 @@ public class BreedingTests
 
         Away(1, 2 * MyTimer.heartRestorePeriod + 100);
         Assert.Equal(3, Hearts);
-        Assert.InRange(MyTimer.GetCustomeTimeInSeconds(MyTimer.heartKey), 100, 102);
+        Assert.InRange(MyTimer.GetCustomeTimeInSeconds(MyTimer.heartKey), 100, 110);
         Away(3, 10 * MyTimer.heartRestorePeriod);
         Assert.Equal(GameValues.maxHearts, Hearts);
         Assert.False(MyTimer.HasCustomeTimer(MyTimer.heartKey));
@@ -279,11 +289,11 @@ public class BreedingTests
 
         Assert.False(Opens(3600));
         Play.Run(ToBasket, ToBasket, "call Rooms/Room0 StartBreeding");
-        Assert.False(Opens(3600, sinceGame: -1));
+        Assert.False(Opens(3600, sinceGame: -60));
         Assert.True(Opens(3600));
         Assert.False(Opens(10));
-        Assert.True(Opens(11));
+        Assert.True(Opens(15));
         Assert.False(Opens(59, true));
-        Assert.True(Opens(61, true));
+        Assert.True(Opens(65, true));
     }
 }

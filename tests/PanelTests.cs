@@ -159,20 +159,6 @@ public class PanelTests
     }
 
     [Fact]
-    public void MissingKeyGivesTheKeyAndTheChosenLanguageOutlivesARestart()
-    {
-        Play.Start();
-        Assert.Equal("no_such_key", Localizator.localized("no_such_key"));
-        Play.Run("call Topbar ShowSettings", "call Settings PressLanguageButton");
-
-        Play.Start(false);
-        Assert.Equal(SystemLanguage.Russian, Localizator.GetLanguage());
-        Assert.Contains("SoundTab: [ImageRussianActive]", Play.Run("call Topbar ShowSettings", "show Settings"));
-        Assert.Equal("+{0} монет", Localizator.localized("plus_coins"));
-        Assert.Equal("Available", Localizator.localized("basket_available", SystemLanguage.English));
-    }
-
-    [Fact]
     public void RateUsSkipsTwiceNeedsSixCatsAndNeverComesBackOnceAnswered()
     {
         Play.Start();

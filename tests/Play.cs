@@ -21,6 +21,7 @@ public static class Play
         GameValues.CurrentBooster = 0;
         GameValues.counterRateUs = 2;
         BoostersControllerCat.IsBoosting = false;
+        BoostersControllerCat.EndTime = default;
         global::Room.Roomisbreeding = false;
         UAWrap.WatchedAdFinishBreeding = false;
         MiniGamesChoiceScreen.ResetGamesCounter();

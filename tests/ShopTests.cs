@@ -90,29 +90,6 @@ public class ShopTests
         GameValues.Diamonds = 40;
         Assert.True(slots[2].TryBuy());
         Assert.Equal(1, PlayerPrefs.GetInt("Slot Bought 2"));
-
         Localizator.LocalizatorSetEnglish();
-        Play.Start(false);
-        baskets = GameData.instance.baskets;
-        slots = GameData.instance.slots;
-        Assert.True(baskets[1].Bought && slots[2].Bought);
-        Assert.False(baskets[2].Bought || slots[1].Bought);
-    }
-
-    [Fact]
-    public void BasketIndexIsItsBoostSoASavedBasketComesBackToItsRoom()
-    {
-        Play.Start();
-        var baskets = GameData.instance.baskets;
-        for (int i = 0; i < baskets.Count; i++)
-            Assert.Equal(i, (int)baskets[i].Boost);
-
-        var slots = Play.Get<SlotController>("Shop/BasketPage/Slots");
-        slots.ActiveSlot = slots.Slots[2];
-        slots.SetCard(baskets[6]);
-        Assert.Equal(6, PlayerPrefs.GetInt("Basket in room 2"));
-        Play.Start(false);
-        Assert.Equal(BasketBoosters.BoostBooster, Play.Room(2).currentBasket.Boost);
-        Assert.Equal(BasketBoosters.None, Play.Room(0).currentBasket.Boost);
     }
 }

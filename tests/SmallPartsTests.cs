@@ -15,8 +15,12 @@ public class SmallPartsTests
         Play.Run("call CriticalUI set_position 60,0", "wait 0.1");
         Assert.False(animator.enabled);
 
-        // GameData.Init (made by the scene) lists each basket at its boost's index, the slots by number.
+        // GameData.Init reloads each basket at its boost's index, the slots by number, the in-app items.
         var data = GameData.instance;
+        data.baskets.Clear();
+        data.slots.Clear();
+        data.IAPItemsData.Clear();
+        data.Init();
         Assert.Equal(Enumerable.Range(0, 7), data.baskets.Select(b => (int)b.Boost));
         Assert.Equal(new[] { 0, 1, 2 }, data.slots.Select(s => s.number));
         Assert.Contains(InappScreen.IDNonConsumable_NoAds, data.IAPItemsData.Select(i => i.ID));
