@@ -48,3 +48,11 @@ namespace UAExtentions
 namespace Rewards
 {
 }
+
+namespace UnityEngine.SceneManagement
+{
+}
+
+namespace UnityEngine.Serialization
+{
+}

@@ -125,7 +125,7 @@ namespace DG.Tweening
 
         internal override void Render(int loop, float t)
         {
-            _apply((LoopType == LoopType.Incremental ? loop : 0) + EaseCurves.Evaluate(Ease, t));
+            _apply(EaseCurves.Evaluate(Ease, t));
         }
     }
 

@@ -56,7 +56,7 @@ namespace Dordevel.Purchasing
             Product product;
             if (!_products.TryGetValue(id, out product))
             {
-                product = new Product { definitionId = id, metadata = new ProductMetadata { localizedPriceString = "" } };
+                product = new Product { metadata = new ProductMetadata { localizedPriceString = "" } };
                 _products[id] = product;
             }
             return product;
@@ -65,7 +65,6 @@ namespace Dordevel.Purchasing
 
     public class Product
     {
-        public string definitionId;
         public ProductMetadata metadata;
 
         /// <summary>Test switch: whether the player owns it (false unless a test sets it).</summary>

@@ -11,14 +11,7 @@ public static class LocalNotification
 
     public class Notification
     {
-        public int Id;
         public long DelaySeconds;
-        public string Title;
-        public string Message;
-        public AndroidSmallIcon SmallIcon;
-        public Texture2D BigIcon;
-        public bool Sound;
-        public bool Vibrate;
     }
 
     /// <summary>The notifications sent and not cancelled, by id (a device's list: it outlives a scene rebuild).</summary>
@@ -27,11 +20,7 @@ public static class LocalNotification
     public static void SendNotification(int id, long delaySeconds, string title, string message,
         AndroidSmallIcon smallIcon, Texture2D bigIcon, bool sound = true, bool vibrate = true)
     {
-        Pending[id] = new Notification
-        {
-            Id = id, DelaySeconds = delaySeconds, Title = title, Message = message,
-            SmallIcon = smallIcon, BigIcon = bigIcon, Sound = sound, Vibrate = vibrate
-        };
+        Pending[id] = new Notification { DelaySeconds = delaySeconds };
         Debug.Log("LocalNotification: send " + id + " in " + delaySeconds + " s: " + title + " / " + message);
     }
 

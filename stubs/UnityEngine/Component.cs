@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine: Component, Behaviour, MonoBehaviour (Invoke, coroutines) and the yield instructions.
 using System;
 using System.Collections;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -68,18 +67,12 @@ namespace UnityEngine
 
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
 
-        public void CancelInvoke() { Engine.CancelInvoke(this, null); }
-
         public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
 
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c._root == routine); }
-
-        public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
-
-        public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
 
     }
 
@@ -99,47 +92,23 @@ namespace UnityEngine
         public WaitForSecondsRealtime(float time) { waitTime = time; }
     }
 
-    /// A running coroutine: a stack of enumerators and what its top one waits for.
+    /// A running coroutine: its enumerator and the time its last yield (WaitForSeconds or WaitForSecondsRealtime) waits for.
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour _owner;
         internal IEnumerator _root;
-        internal readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
-        internal int _frame;
-        internal float _until = float.NegativeInfinity;
+        internal float _until;
         internal bool _realtime, _done;
-        internal Coroutine _waitFor;
 
-        internal bool Ready
-        {
-            get
-            {
-                if (_waitFor != null)
-                    return _waitFor._done;
-                if (_until > float.NegativeInfinity)
-                    return (_realtime ? Time.unscaledTime : Time.time) >= _until - 1e-5f;
-                return Engine.Frame > _frame;
-            }
-        }
+        internal bool Ready => (_realtime ? Time.unscaledTime : Time.time) >= _until - 1e-5f;
 
-        /// Runs until the next yield that has to wait; false once finished.
+        /// Runs until the next yield; done once the enumerator ends.
         internal void Run()
         {
-            _waitFor = null;
-            _until = float.NegativeInfinity;
-            while (_stack.Count > 0)
+            while (_root.MoveNext())
             {
-                var top = _stack.Peek();
-                if (!top.MoveNext())
+                switch (_root.Current)
                 {
-                    _stack.Pop();
-                    continue;
-                }
-                switch (top.Current)
-                {
-                    case IEnumerator nested:
-                        _stack.Push(nested);
-                        continue;
                     case WaitForSeconds w:
                         _until = Time.time + w._seconds;
                         _realtime = false;
@@ -147,14 +116,6 @@ namespace UnityEngine
                     case WaitForSecondsRealtime r:
                         _until = Time.unscaledTime + r.waitTime;
                         _realtime = true;
-                        return;
-                    case Coroutine c:
-                        _waitFor = c;
-                        if (c._done)
-                            continue;
-                        return;
-                    default:
-                        _frame = Engine.Frame;
                         return;
                 }
             }

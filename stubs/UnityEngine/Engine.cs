@@ -37,39 +37,13 @@ namespace UnityEngine
 
         public static bool IsLoading { get; private set; }
 
-        public static int Frame { get; private set; }
-
         public static IReadOnlyList<GameObject> Roots => _objects.Where(o => !o._destroyed && o.transform._parent == null).ToList();
 
         internal static void Register(GameObject go) { _objects.Add(go); }
 
         internal static IEnumerable<Component> LiveComponents() { return _components.Where(c => !c._destroyed); }
 
-        internal static IEnumerable<GameObject> LiveObjects() { return _objects.Where(o => !o._destroyed); }
-
         internal static int RootIndex(GameObject go) { return Roots.ToList().IndexOf(go); }
-
-        /// A GameObject by names from a root joined by '/', active or not; null if none.
-        public static GameObject FindPath(string path)
-        {
-            var parts = path.Split('/');
-            return FindIn(Roots.Select(r => r.transform), parts, 0);
-        }
-
-        static GameObject FindIn(IEnumerable<Transform> candidates, string[] parts, int i)
-        {
-            foreach (var t in candidates)
-            {
-                if (t._go._name != parts[i])
-                    continue;
-                if (i == parts.Length - 1)
-                    return t._go;
-                var found = FindIn(t._children, parts, i + 1);
-                if (found != null)
-                    return found;
-            }
-            return null;
-        }
 
         public static void BeginLoad() { IsLoading = true; }
 
@@ -106,7 +80,6 @@ namespace UnityEngine
             Resources.Forget();
             Camera._main = null;
             IsLoading = false;
-            Frame = 0;
             Time.Reset();
             Resetting?.Invoke();
         }
@@ -114,7 +87,6 @@ namespace UnityEngine
         /// One frame: Starts, Updates, due Invokes, coroutines, tweens, deferred Destroys.
         public static void Step(float deltaTime)
         {
-            Frame++;
             Time.Advance(deltaTime);
             RunStarts();
             foreach (var c in _components.ToArray())
@@ -267,28 +239,15 @@ namespace UnityEngine
             return _messages[(type, method)] = m;
         }
 
-        /// Calls a method of that name (public or not, on the type or its bases) taking these arguments; false if there is none.
-        public static bool Send(Component c, string method, params object[] args)
+        /// Calls a method of that name taking no arguments (public or not, on the type or its bases); false if there is none.
+        public static bool Send(Component c, string method)
         {
-            args = args ?? Array.Empty<object>();
-            MethodInfo m = null;
-            if (args.Length == 0)
-            {
-                m = FindMessage(c.GetType(), method);
-            }
-            else
-            {
-                for (var t = c.GetType(); t != null && m == null; t = t.BaseType)
-                {
-                    m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                        .FirstOrDefault(x => x.Name == method && Fits(x.GetParameters(), args));
-                }
-            }
+            var m = FindMessage(c.GetType(), method);
             if (m == null)
                 return false;
             try
             {
-                m.Invoke(c, args.Length == 0 ? null : args);
+                m.Invoke(c, null);
             }
             catch (TargetInvocationException e)
             {
@@ -297,23 +256,11 @@ namespace UnityEngine
             return true;
         }
 
-        static bool Fits(ParameterInfo[] ps, object[] args)
-        {
-            if (ps.Length != args.Length)
-                return false;
-            for (int i = 0; i < ps.Length; i++)
-            {
-                if (args[i] == null ? ps[i].ParameterType.IsValueType : !ps[i].ParameterType.IsInstanceOfType(args[i]))
-                    return false;
-            }
-            return true;
-        }
-
-        static void SendSafe(Component c, string method, params object[] args)
+        static void SendSafe(Component c, string method)
         {
             try
             {
-                Send(c, method, args);
+                Send(c, method);
             }
             catch (Exception e)
             {
@@ -334,7 +281,7 @@ namespace UnityEngine
 
         internal static void CancelInvoke(MonoBehaviour target, string method)
         {
-            _invokes.RemoveAll(i => ReferenceEquals(i.Target, target) && (method == null || i.Method == method));
+            _invokes.RemoveAll(i => ReferenceEquals(i.Target, target) && i.Method == method);
         }
 
         static void RunInvokes()
@@ -372,7 +319,6 @@ namespace UnityEngine
                 return null;
             }
             var co = new Coroutine { _owner = owner, _root = routine };
-            co._stack.Push(routine);
             _coroutines.Add(co);
             Resume(co);
             return co;

@@ -20,8 +20,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) { _calls.Add(call); }
 
-        public void RemoveListener(UnityAction call) { _calls.Remove(call); }
-
         public void RemoveAllListeners() { _calls.Clear(); }
 
         public void Invoke()
@@ -41,8 +39,6 @@ namespace UnityEngine.Events
 
         public void RemoveListener(UnityAction<T0> call) { _calls.Remove(call); }
 
-        public void RemoveAllListeners() { _calls.Clear(); }
-
         public void Invoke(T0 arg0)
         {
             foreach (var call in _calls.ToArray())
@@ -58,23 +54,10 @@ namespace UnityEngine.EventSystems
         public virtual bool IsActive() { return isActiveAndEnabled; }
     }
 
-    public class EventSystem : UIBehaviour
-    {
-        public static EventSystem current { get; set; }
-    }
-
-    public class BaseEventData
-    {
-        public BaseEventData(EventSystem eventSystem) { }
-    }
+    public class BaseEventData { }
 
     public class PointerEventData : BaseEventData
     {
-
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-
-        public PointerEventData() : base(null) { }
-
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
         public GameObject pointerEnter { get; set; }
@@ -93,6 +76,4 @@ namespace UnityEngine.EventSystems
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
 
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
-
-    public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData eventData); }
 }

@@ -81,11 +81,8 @@ namespace UnityEngine
                 return _transform;
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (var need in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-                {
-                    if (need != null && GetComponent(need) == null)
-                        AddComponent(need);
-                }
+                if (GetComponent(r.m_Type0) == null)
+                    AddComponent(r.m_Type0);
             }
             var c = CreateComponent(type);
             Engine.ActivateNew(c);
@@ -122,15 +119,6 @@ namespace UnityEngine
                 if (includeInactive || child._go._activeSelf)
                     Collect(child._go, includeInactive, result);
             }
-        }
-
-        /// An active object by name, or by a path of names from a root.
-        public static GameObject Find(string name)
-        {
-            var go = Engine.FindPath(name.TrimStart('/'));
-            if (go != null && go.activeInHierarchy)
-                return go;
-            return Engine.LiveObjects().FirstOrDefault(o => o._name == name && o.activeInHierarchy);
         }
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine: devices and services (Time, Debug, Application, Screen, Input, Camera, audio, particles, renderers, attributes).
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -31,7 +30,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.Out.WriteLine(message); }
-        public static void Log(object message, Object context) { Log(message); }
         public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Log("Warning: " + message); }
         public static void LogError(object message) { Log("Error: " + message); }
@@ -104,23 +102,16 @@ namespace UnityEngine
         public Ray ScreenPointToRay(Vector3 p) { return new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, 0)), Vector3.forward); }
     }
 
-    /// A device that records what it is asked to play.
+    /// A device that keeps its clip and settings and whether it plays.
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
         public bool mute, loop;
-        public float volume = 1f, pitch = 1f;
-        public readonly List<AudioClip> Played = new List<AudioClip>();
+        public float pitch = 1f;
 
         public bool isPlaying { get; private set; }
 
-        public void Play()
-        {
-            isPlaying = clip != null;
-            Played.Add(clip);
-        }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { Played.Add(clip); }
+        public void Play() { isPlaying = clip != null; }
 
         public void Stop() { isPlaying = false; }
 
@@ -132,13 +123,10 @@ namespace UnityEngine
     {
         [SerializeField] MinMaxCurve m_StartLifetime = new MinMaxCurve(5f);
 
-        public bool isPlaying { get; private set; }
-        public int particleCount { get; private set; }
         public MainModule main => new MainModule(this);
 
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
-        public void Emit(int count) { particleCount += count; }
+        public void Play() { }
+        public void Emit(int count) { }
 
         public struct MainModule
         {
@@ -162,10 +150,6 @@ namespace UnityEngine
             public MinMaxCurve(float constant) { mode = ParticleSystemCurveMode.Constant; constantMin = constantMax = constant; }
 
             public MinMaxCurve(float min, float max) { mode = ParticleSystemCurveMode.TwoConstants; constantMin = min; constantMax = max; }
-
-            public float constant { get => constantMax; set => constantMin = constantMax = value; }
-
-            public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
         }
     }
 
@@ -201,11 +185,9 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        public Type m_Type0;
 
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -226,19 +208,5 @@ namespace UnityEngine
     public sealed class AddComponentMenu : Attribute
     {
         public AddComponentMenu(string menuName) { }
-    }
-}
-
-namespace UnityEngine.SceneManagement
-{
-    public static class SceneManager { }
-}
-
-namespace UnityEngine.Serialization
-{
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public sealed class FormerlySerializedAsAttribute : Attribute
-    {
-        public FormerlySerializedAsAttribute(string oldName) { }
     }
 }

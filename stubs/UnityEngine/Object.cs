@@ -53,8 +53,6 @@ namespace UnityEngine
 
         public static void Destroy(Object obj, float t = 0f) { Engine.DestroyLater(obj, t); }
 
-        public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
-
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 
         public static Object FindObjectOfType(Type type)
@@ -64,27 +62,16 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original, null, false); }
 
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent, false); }
-
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
         {
             return (T)Instantiate((Object)original, parent, worldPositionStays);
         }
 
-        public static Object Instantiate(Object original) { return Instantiate(original, null, false); }
-
         public static Object Instantiate(Object original, Transform parent, bool worldPositionStays)
         {
             if (IsNull(original))
                 throw new ArgumentException("The Object you want to instantiate is null.");
-            GameObject srcRoot = original as GameObject ?? (original as Component)?.gameObject;
-            if (srcRoot == null)
-            {
-                var copy = (Object)NewPlain(original.GetType());
-                CopyFields(original, copy, new Dictionary<Object, Object>());
-                copy._name = original._name + "(Clone)";
-                return copy;
-            }
+            GameObject srcRoot = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<Object, Object>();
             var made = new List<GameObject>();
             var root = CloneTree(srcRoot, map, made);

@@ -26,8 +26,6 @@ namespace UnityEngine
 
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 
-        public static Object Load(string path) { return Load(path, typeof(Object)); }
-
         public static Object Load(string path, Type type)
         {
             path = path.Replace('\\', '/').Trim('/');
@@ -41,8 +39,6 @@ namespace UnityEngine
         }
 
         public static T[] LoadAll<T>(string path) where T : Object { return LoadAll(path, typeof(T)).Cast<T>().ToArray(); }
-
-        public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
 
         /// Every asset of that type in the folder and its subfolders, in file path order.
         public static Object[] LoadAll(string path, Type systemTypeInstance)

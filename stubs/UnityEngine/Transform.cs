@@ -70,16 +70,6 @@ namespace UnityEngine
             }
         }
 
-        public bool IsChildOf(Transform parent)
-        {
-            for (var t = this; t != null; t = t._parent)
-            {
-                if (t == parent)
-                    return true;
-            }
-            return false;
-        }
-
         /// A child by name, or a path of child names joined by '/'.
         public Transform Find(string name)
         {
@@ -104,10 +94,6 @@ namespace UnityEngine
             list.Insert(System.Math.Clamp(index, 0, list.Count), this);
         }
 
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-
         public Vector3 TransformPoint(Vector3 point) { return position + Vector3.Scale(lossyScale, point); }
 
         public Vector3 InverseTransformPoint(Vector3 point) { return InverseTransformPoint(point, Vector3.zero); }
@@ -127,8 +113,6 @@ namespace UnityEngine
     {
         public Vector2 sizeDelta = new Vector2(100, 100);
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
 
         public Vector2 anchoredPosition
         {

@@ -86,12 +86,6 @@ namespace UnityEngine.UI
             set { normalizedPosition = new Vector2(value, m_NormalizedPosition.y); }
         }
 
-        public float verticalNormalizedPosition
-        {
-            get { return m_NormalizedPosition.y; }
-            set { normalizedPosition = new Vector2(m_NormalizedPosition.x, value); }
-        }
-
         public virtual float flexibleWidth => -1f;
 
 
