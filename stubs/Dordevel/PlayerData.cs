@@ -37,17 +37,10 @@ namespace Dordevel
                 PlayerPrefs.SetInt(Key(type), GetCurrencyAmount(type) + amount);
             }
 
-            /// <summary>Takes the amount when there is enough; otherwise changes nothing and answers false.</summary>
-            public static bool SpendCurency(CurrencyType type, int amount)
+            /// <summary>Takes the amount, unchecked: the callers check the balance when they need to.</summary>
+            public static void SpendCurency(CurrencyType type, int amount)
             {
-                var current = GetCurrencyAmount(type);
-                if (current < amount)
-                {
-                    Debug.LogWarning("PlayerData: not enough " + type);
-                    return false;
-                }
-                PlayerPrefs.SetInt(Key(type), current - amount);
-                return true;
+                PlayerPrefs.SetInt(Key(type), GetCurrencyAmount(type) - amount);
             }
         }
 
