@@ -2,7 +2,7 @@ using UnityEngine;
 using Random = UnityEngine.Random;
 
 /// <summary>
-/// Plays the game's sounds through one AudioSource (its own, made if the object has none).
+/// Plays the game's sounds through its AudioSource, efxSource (the scene sets it).
 /// </summary>
 public class SoundPlayer : MonoBehaviour
 {
@@ -23,23 +23,11 @@ public class SoundPlayer : MonoBehaviour
     public float lowPitchRange = 0.95f;
     public float highPitchRange = 1.05f;
 
-    private AudioSource Source
-    {
-        get
-        {
-            if (efxSource == null)
-                efxSource = GetComponent<AudioSource>();
-            if (efxSource == null)
-                efxSource = gameObject.AddComponent<AudioSource>();
-            return efxSource;
-        }
-    }
-
     public void PlaySingle(AudioClip clip)
     {
-        Source.pitch = 1f;
-        Source.clip = clip;
-        Source.Play();
+        efxSource.pitch = 1f;
+        efxSource.clip = clip;
+        efxSource.Play();
     }
 
     /// <summary>
@@ -47,14 +35,14 @@ public class SoundPlayer : MonoBehaviour
     /// </summary>
     public void RandomizeSfx(AudioClip clip)
     {
-        Source.pitch = Random.Range(lowPitchRange, highPitchRange);
-        Source.clip = clip;
-        Source.Play();
+        efxSource.pitch = Random.Range(lowPitchRange, highPitchRange);
+        efxSource.clip = clip;
+        efxSource.Play();
     }
 
     public void StopSong()
     {
-        Source.Stop();
+        efxSource.Stop();
     }
 
     /// <summary>
@@ -62,7 +50,7 @@ public class SoundPlayer : MonoBehaviour
     /// </summary>
     public void mute()
     {
-        Source.mute = !Source.mute;
+        efxSource.mute = !efxSource.mute;
     }
 }
 
@@ -86,25 +74,13 @@ public class MusicPlayer : MonoBehaviour
     public AudioClip Music;
     public AudioSource musicSource;
 
-    private AudioSource Source
-    {
-        get
-        {
-            if (musicSource == null)
-                musicSource = GetComponent<AudioSource>();
-            if (musicSource == null)
-                musicSource = gameObject.AddComponent<AudioSource>();
-            return musicSource;
-        }
-    }
-
     public void Start()
     {
-        if (Music == null || Source.isPlaying)
+        if (Music == null || musicSource.isPlaying)
             return;
-        Source.clip = Music;
-        Source.loop = true;
-        Source.Play();
+        musicSource.clip = Music;
+        musicSource.loop = true;
+        musicSource.Play();
     }
 
     /// <summary>
@@ -112,12 +88,12 @@ public class MusicPlayer : MonoBehaviour
     /// </summary>
     public void mute()
     {
-        Source.mute = !Source.mute;
+        musicSource.mute = !musicSource.mute;
     }
 
     public void MuteMusic(bool muted)
     {
-        Source.mute = muted;
+        musicSource.mute = muted;
     }
 
     public void PlayClick()

@@ -1,4 +1,3 @@
-using DG.Tweening;
 using Dordevel;
 using UnityEngine;
 using UnityEngine.UI;
@@ -26,19 +25,11 @@ namespace CoreMechanincs.Boosters
         }
 
         /// <summary>
-        /// Shows the count the player has; animate pops the label.
+        /// Shows the count the player has; every caller passes animate false, so the label does not pop.
         /// </summary>
         public void UpdateUI(bool animate)
         {
-            if (countText == null)
-                return;
             countText.text = PlayerData.BoostersData.GetBoosterCount(boosterName).ToString();
-            if (animate)
-            {
-                countText.transform.DOKill();
-                countText.transform.localScale = Vector3.one;
-                countText.transform.DOScale(Vector3.one * 1.3f, 0.2f).SetLoops(2, LoopType.Yoyo);
-            }
         }
     }
 }

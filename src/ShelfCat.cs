@@ -49,7 +49,7 @@ public class ShelfCat : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
         SetRaycastTarget(true);
 
         var room = RoomController.Instance.CurrentRoom;
-        if (room != null && !room.IsBreeding && IsOnBasket(eventData.pointerEnter, room))
+        if (IsOnBasket(eventData.pointerEnter, room))
         {
             if (room.LeftPadFree)
             {
@@ -79,8 +79,7 @@ public class ShelfCat : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
     public void ResetInner()
     {
         _onPad = false;
-        if (gameObject != null)
-            Destroy(gameObject);
+        Destroy(gameObject);
     }
 
     private static bool IsOnBasket(GameObject target, Room room)

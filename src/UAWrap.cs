@@ -3,8 +3,7 @@ using Dordevel;
 using UnityEngine;
 
 /// <summary>
-/// The game's wrapper over the ad plugin's rewarded videos. Instance is the scene's, or one made
-/// on first use when the scene has none.
+/// The game's wrapper over the ad plugin's rewarded videos. Instance is the scene's.
 /// </summary>
 public class UAWrap : MonoBehaviour
 {
@@ -16,8 +15,6 @@ public class UAWrap : MonoBehaviour
         {
             if (_instance == null)
                 _instance = FindObjectOfType<UAWrap>();
-            if (_instance == null)
-                _instance = new GameObject("UAWrap").AddComponent<UAWrap>();
             return _instance;
         }
     }
