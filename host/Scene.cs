@@ -38,7 +38,6 @@ public static class Scene
         GameData.instance.Init();
 
         var camera = Add<Camera>("Main Camera");
-        camera.orthographic = true;
         camera.orthographicSize = 5;
         camera.transform.position = new Vector3(0, 0, -10);
 

@@ -65,8 +65,7 @@ public class CatController : MonoBehaviour
         PlayerPrefs.SetInt("Initialized", 1);
         PlayerPrefs.SetInt("Bought Book 1", 1);
 
-        int current = PlayerPrefs.GetInt("Current Book", 0);
-        currentBook = Books[current >= 0 && current < Books.Count ? current : 0];
+        currentBook = Books[PlayerPrefs.GetInt("Current Book", 0)];
     }
 
     public Cat[] AddCouple(ShelfCat left, ShelfCat right)

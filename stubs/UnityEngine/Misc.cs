@@ -68,7 +68,6 @@ namespace UnityEngine
     {
         internal static Camera _main;
 
-        public bool orthographic = true;
         public float orthographicSize = 5f;
 
         public static Camera main
