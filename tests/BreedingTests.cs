@@ -187,7 +187,7 @@ public class BreedingTests
         book.Cats.ForEach(c => c.Percent = 5);
         reward = controller.AddCoupleNewCat(Parent(0), Parent(1));
         Assert.Same(book.Cats[4], reward[0]);
-        Assert.InRange(reward.Distinct().Count(), GameValues.catRewardMaxCount - 1, GameValues.catRewardMaxCount);
+        Assert.InRange(reward.Length, GameValues.catRewardMaxCount - 1, GameValues.catRewardMaxCount);
         Assert.Equal(reward.Length, reward.Distinct().Count());
         Assert.Equal(book.Cats.Count(c => c.Opened), book.CatsOpened);
     }
