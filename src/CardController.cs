@@ -158,9 +158,8 @@ public class CardController : ScreenBase
                     currentCard++;
                 }
             }
-            // Collection finishes on reaching the second-to-last index, then resets and grants the
-            // reward.
-            if (currentCard == _cards.Length - 1)
+            // Collection finishes once the last card is sent off, then resets and grants the reward.
+            if (currentCard == _cards.Length)
             {
                 _reset();
             }

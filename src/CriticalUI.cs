@@ -11,7 +11,7 @@ public class CriticalUI : MonoBehaviour
 		_rt = GetComponent<RectTransform>();
 		_animator = GetComponent<Animator>();
 		var bottomLeft = Camera.main.ScreenToWorldPoint(new Vector3(0, 0, 0));
-		var topRight = Camera.main.ScreenToWorldPoint(new Vector3(1, 1, 0));
+		var topRight = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, 0));
 
 		_width = topRight.x - bottomLeft.x;
 	}

@@ -202,6 +202,7 @@ public class Cat
         this.image = cat.image;
         this.Opened = cat.Opened;
         this.OpenedTimes = cat.OpenedTimes;
+        this.Book = cat.Book;
         // Stores 0 for a new cat and 1 for a seen one, matching what IsNew reads back.
         PlayerPrefs.SetInt(SaveKey + " new", cat.IsNew ? 0 : 1);
         this._IsNew = this.IsNew;

@@ -224,7 +224,7 @@ public class MiniGamesChoiceScreen : ScreenBase
         Backdrop.enabled = true;
 
         if (card == 1)
-            Backdrop.DOColor(new Color(11, 20, 62, 0.5f), 5);
+            Backdrop.DOColor(new Color(11f / 255f, 20f / 255f, 62f / 255f, 0.5f), 5);
         if (card == 2)
             Backdrop.DOColor(new Color(0, 0, 0, 0.5f), 5);
         if (card == 3)

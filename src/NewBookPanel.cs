@@ -26,7 +26,8 @@ public class NewBookPanel : MonoBehaviour
 
     public virtual void Show(int book)
     {
-        // Position is reset because Hide slides the panel away.
+        // Position is reset because Hide slides the panel away; a running slide is stopped.
+        transform.DOKill();
         transform.localPosition = Vector3.zero;
         gameObject.SetActive(true);
         // book is 1-based: book 1 shows BookSprite[0].

@@ -270,12 +270,14 @@ public class RewardScreen : ScreenBase
     }
 
     /// <summary>
-    /// The summed essence reward is added to GameValues.Diamonds.
+    /// The summed essence reward is added to GameValues.Money and the diamond bonus to
+    /// GameValues.Diamonds.
     /// </summary>
     public void GetRewards()
     {
         ScreenControllerCat.Instance.RateUsWindow.Show();
-        GameValues.Diamonds += _essenseReward;
+        GameValues.Money += _essenseReward;
+        GameValues.Diamonds += _diamondReward;
         // The book progress on the top bar follows the cats this reward opened.
         ScreenControllerCat.Instance.topBar.UpdateBookState();
         Hide();

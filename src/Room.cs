@@ -55,6 +55,7 @@ public class Room : MonoBehaviour
     private bool _initialized = false;
     private float _startButtonY0;
     private Cat[] _reward;
+    private bool _heartSpent;
     
     public bool LeftPadFree = true;
     public bool RightPadFree = true;
@@ -263,7 +264,7 @@ public class Room : MonoBehaviour
         Amplitude.Instance.logEvent("breeding_complete", new Dictionary<string, object> {
             { "bookName", BookController.Instance.currentBook._bookName },
             { "CatsOpened", BookController.Instance.currentBook.CatsOpened },
-            { "Time", TimeStart.Subtract(DateTime.Now) },
+            { "Time", DateTime.Now.Subtract(TimeStart) },
             { "video_watched", UAWrap.WatchedAdFinishBreeding },
             { "bubbles", MiniGamesChoiceScreen.bubblePlayed },
             { "cards", MiniGamesChoiceScreen.cardsPlayed },
@@ -551,6 +552,8 @@ public class Room : MonoBehaviour
         if (BookController.Instance.currentBook.CatsOpened > 2)
         {
             ResourcesData.SpendCurency(CurrencyType.Heart, 1);
+            // This is the heart of the level that MyStartBreeding opens, when it opens one.
+            _heartSpent = !Roomisbreeding;
             MyTimer.StartCustomeTimer(MyTimer.heartKey);
 
             if (ResourcesData.GetCurrencyAmount(CurrencyType.Heart) < 1) {
@@ -656,8 +659,12 @@ public class Room : MonoBehaviour
     void StartJellyScene()
     {
         ScreenController.Show<LevelPopup>();
-        // Spends one heart without checking the balance first.
-        ResourcesData.SpendCurency(CurrencyType.Heart, 1);
+        // Spends one heart without checking the balance first, unless the breeding start that
+        // opened the level has spent it.
+        if (_heartSpent)
+            _heartSpent = false;
+        else
+            ResourcesData.SpendCurency(CurrencyType.Heart, 1);
         MyTimer.StartCustomeTimer(MyTimer.heartKey);
         PlayerData.Save();
 

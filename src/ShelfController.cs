@@ -99,8 +99,8 @@ public class ShelfController : ScreenBase
     /// <param name="position"></param>
     public void ScrollChangeListener(Vector2 position)
     {
-        // A zero start position is taken as uninitialized, so Start runs again.
-        if (_initialStates == Vector2.zero)
+        // Start has not run yet when the scroll reference is missing.
+        if (_scroll == null)
         {
             Start();
         }

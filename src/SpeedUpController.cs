@@ -52,10 +52,9 @@ public class SpeedUpController : MonoBehaviour
 			int num = 60 * this.customeDecreaseBooster;
 			this._parentRoom.TimeEnd = this._parentRoom.TimeEnd.Subtract(new TimeSpan(0, 0, num));
 			this._decreaseCounter += num;
-			// The check is strictly greater, so the total removed overshoots by one step. For
-			// example, DecreaseBy 600 removes 720 seconds, while the label shows 600/60 = 10
-			// minutes.
-			if (this._decreaseCounter > this._decreaseBy)
+			// Steps stop once the amount is reached. For example, DecreaseBy 600 removes 600
+			// seconds, and the label shows 600/60 = 10 minutes.
+			if (this._decreaseCounter >= this._decreaseBy)
 			{
 				this._decreasing = false;
 				// Saved only once the speed-up ends, under the key "<RoomName> TimeEnd", as

@@ -42,7 +42,7 @@ public class VideoAdsCard : MonoBehaviour
     public void Show()
     {
         // The button works only while a rewarded video is loaded; Update keeps this in sync every
-        // frame.
+        // frame, and keeps it off while the card flies off to its ad.
         button.interactable = isRewardedVideoLoaded;
 
         // Starts off screen at y -640. After 0.4 s it rises to -70 plus yOffset, then bobs forever
@@ -118,7 +118,7 @@ public class VideoAdsCard : MonoBehaviour
 
     public void CheckButton()
     {
-        button.interactable = isRewardedVideoLoaded;
+        button.interactable = isRewardedVideoLoaded && !_sequence.IsActive();
     }
 
 }

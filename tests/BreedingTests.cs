@@ -87,6 +87,7 @@ public class BreedingTests
             Play.Run("call RewardScreen Next");
         Assert.True(screen.FinalRewardPanel.gameObject.activeSelf);
         int essence = int.Parse(screen.FinalRewardEssenseCount.text.Substring(1));
+        int diamonds = int.Parse(screen.FinalRewardDiamondText.text.Substring(1));
         Play.Run("wait 6");
         Assert.Equal(-3, screen.ButtonFinish.transform.position.y, 2);
         Play.Run("call RewardScreen GetRewards", "wait 1");
@@ -94,8 +95,9 @@ public class BreedingTests
         var book = CatController.Instance.currentBook;
         Assert.True(book.Cats[2].Opened);
         Assert.Equal(2 + cards.Count(c => c is RewardPanelNewCat), book.CatsOpened);
-        Assert.Equal(8 + essence, GameValues.Diamonds);
-        Assert.Equal((8 + essence).ToString(), Play.Get<Topbar>("Topbar").DiamondText.text);
+        Assert.Equal(essence, GameValues.Money);
+        Assert.Equal(essence.ToString(), Play.Get<Topbar>("Topbar").MoneyText.text);
+        Assert.Equal((8 + diamonds).ToString(), Play.Get<Topbar>("Topbar").DiamondText.text);
         Assert.Equal(book.CatsOpened / 8f, Play.Get<Topbar>("Topbar").BookProgress.fillAmount);
         Assert.Equal(book.CatsOpened, room.LocalShelf.ContainerCats.childCount);
     }
@@ -121,16 +123,20 @@ public class BreedingTests
         Assert.Equal(1, PlayerPrefs.GetInt("Room 0 Breeding"));
         Play.Run("wait 3");
         Assert.True(Play.Get<LevelPopup>("Popups/LevelPopup").gameObject.activeSelf);
-        Assert.Equal(3, Hearts);
+        Assert.Equal(4, Hearts);
         Play.Run("call Rooms/Room0 CardStartBreeding");
         Assert.Equal(room.TimeStart, room.TimeEnd);
 
-        // The last heart goes: the refill notification is set; then no heart, no start.
-        PlayerData.ResourcesData.SpendCurency(CurrencyType.Heart, 2);
+        // The last heart goes: the refill notification is set, the level takes no other; then no
+        // heart, no start.
+        PlayerData.ResourcesData.SpendCurency(CurrencyType.Heart, 3);
+        Commands.Find("Popups/LevelPopup").SetActive(false);
         Play.Run("call Rooms/Room0 StartBreedingMatch3");
         Assert.Equal(0, Hearts);
         Assert.Equal(GameValues.maxHearts * MyTimer.heartRestorePeriod, LocalNotification.Pending[2].DelaySeconds);
-        Play.Run("wait 4");
+        Play.Run("wait 6.5");
+        Assert.True(Play.Get<LevelPopup>("Popups/LevelPopup").gameObject.activeSelf);
+        Assert.Equal(0, Hearts);
         var end = room.TimeEnd;
         Play.Run("call Rooms/Room0 StartBreedingMatch3", "wait 4");
         Assert.True(Play.Get<AddHeartsPopup>("Popups/AddHeartsPopup").gameObject.activeSelf);
@@ -235,9 +241,10 @@ public class BreedingTests
             Assert.All(rolls, r => Assert.Contains(r, new[] { 10, 25, 50 }));
             Assert.Equal("+" + essence(rolls.Sum()), screen.FinalRewardEssenseCount.text);
             Assert.Equal("+" + diamonds, screen.FinalRewardDiamondText.text);
-            int before = GameValues.Diamonds;
+            int money = GameValues.Money, before = GameValues.Diamonds;
             Play.Run("call RewardScreen GetRewards");
-            Assert.Equal(before + essence(rolls.Sum()), GameValues.Diamonds);
+            Assert.Equal(money + essence(rolls.Sum()), GameValues.Money);
+            Assert.Equal(before + diamonds, GameValues.Diamonds);
         }
 
         Summary(2, BasketBoosters.None, e => e, 0);

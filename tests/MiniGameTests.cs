@@ -71,6 +71,8 @@ public class MiniGameTests
         Play.Run("wait 0.1", "call ChoiceScreen StartMiniGame 1", "wait 2.1");
         Assert.True(Active("Popups/LevelPopup"));
         Assert.Equal(4, Hearts);
+        Play.Run("wait 3");
+        Assert.Equal(62 / 255f, Play.Get<UnityEngine.UI.Image>("ChoiceScreen/Backdrop").color.b, 3);
 
         PlayerData.ResourcesData.SpendCurency(CurrencyType.Heart, Hearts);
         Play.Run("call MainScreen HideMiniGame", "wait 3.1", "call ChoiceScreen StartMiniGame 2", "wait 2.1");
@@ -90,7 +92,10 @@ public class MiniGameTests
         Console.SetOut(log);
         try
         {
-            Play.Run("call RewardInfoWindow DoMethod", "wait 6");
+            // The button stays off while the card flies off to its ad.
+            Play.Run("call RewardInfoWindow DoMethod", "wait 0.5");
+            Assert.False(Play.Get<UnityEngine.UI.Button>("ChoiceScreen/Cards/VideoCard").interactable);
+            Play.Run("wait 5.5");
         }
         finally
         {
@@ -138,7 +143,7 @@ public class MiniGameTests
         Play.Run("wait 7");
         Assert.False(Active("MemoryGame"));
         Assert.All(cards, c => Assert.False(c.Opened));
-        Assert.Equal(3720, (end - room.TimeEnd).TotalSeconds);
+        Assert.Equal(3600, (end - room.TimeEnd).TotalSeconds);
         Assert.Equal(room.TimeEnd.ToBinary().ToString(), PlayerPrefs.GetString("Room 0 TimeEnd"));
         Assert.Equal("-60 min", room.TimerObject.transform.GetChild(1).GetComponent<UnityEngine.UI.Text>().text);
         Assert.False(GameValues.Playing);
@@ -269,7 +274,7 @@ public class MiniGameTests
         Play.Run("wait 8");
         Assert.False(Active("ConnectGame"));
         Assert.All(plates, p => Assert.Equal(PlateType.Empty, p.myType));
-        Assert.Equal(3720, (end - room.TimeEnd).TotalSeconds);
+        Assert.Equal(3600, (end - room.TimeEnd).TotalSeconds);
     }
 
     [Fact]

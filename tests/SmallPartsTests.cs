@@ -14,6 +14,9 @@ public class SmallPartsTests
         Assert.True(animator.enabled);
         Play.Run("call CriticalUI set_position 60,0", "wait 0.1");
         Assert.False(animator.enabled);
+        Play.Get<RectTransform>("CriticalUI").sizeDelta = new Vector2(10, 10);
+        Play.Run("call CriticalUI set_position 0,0", "wait 0.1");
+        Assert.False(animator.enabled);
 
         // GameData.Init reloads each basket at its boost's index, the slots by number, the in-app items.
         var data = GameData.instance;

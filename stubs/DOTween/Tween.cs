@@ -274,6 +274,12 @@ namespace DG.Tweening
                 t.DoKill(complete);
             }
         }
+
+        /// <summary>Whether the tween is there and neither killed nor complete.</summary>
+        public static bool IsActive(this Tween t)
+        {
+            return t != null && t.Active;
+        }
     }
 
     /// <summary>The manager: plays the top-level tweens on the engine's frames.</summary>

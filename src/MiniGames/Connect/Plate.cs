@@ -190,9 +190,9 @@ public class Plate:MonoBehaviour
                 _controller.CurrentType = myType;
                 if (_controller.Drawing)
                 {
-                    // Reaching a piece of the start type closes the path and checks for a win; any
-                    // other piece erases the started path.
-                    if (_controller.StartType == myType)
+                    // Reaching the other piece of the start type closes the path and checks for a win;
+                    // any other piece, or the start piece again, erases the started path.
+                    if (_controller.StartType == myType && !_controller.Paths[myColorIndex].Contains(this))
                     {
                         _controller.Paths[myColorIndex].Add(this);
                         _controller.Drawing = false;
@@ -292,9 +292,8 @@ public class Plate:MonoBehaviour
     {
         var sprite = _controller.LineFragments[1];
         float angle = 0;
-        // Vector2.zero marks "no entry point"; this also skips the cell at (0,0) when it truly was
-        // the entry.
-        if (_sourceLine == Vector2.zero)
+        // A piece is where a path starts, so it has no entry point and no segment.
+        if (myType != PlateType.Empty)
             return;
         if (destination.y == _sourceLine.y)
         {
