@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs J3 to J6 (shelf and pads, breeding and its reward, the match-3 path and hearts, a restart
+/// The breeding jobs (shelf and pads, breeding and its reward, the match-3 path and hearts, a restart
 /// while breeding), then the rules they rest on.
 /// </summary>
 public class BreedingTests

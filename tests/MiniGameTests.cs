@@ -9,7 +9,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs J7 to J9 (the mini-game choice, the memory cards, the connect game), then the rules they
+/// The mini-game jobs (the mini-game choice, the memory cards, the connect game), then the rules they
 /// rest on.
 /// </summary>
 public class MiniGameTests
