@@ -21,12 +21,12 @@ public class RewardScreen : ScreenBase
 
     private Panel[] _panels;
     private int _currentReward;
-    private int _essenseReward;
+    private int _essenceReward;
     private int _diamondReward;
     private Cat[] _rewards;
 
     public static int rateUsCount = 0;
-    private int _catsCount;
+    private int _dissolvedCount;
 
     /// <summary>
     /// Reward must hold at least one cat, since the first panel is shown at once.
@@ -39,7 +39,7 @@ public class RewardScreen : ScreenBase
         RewardNumber.gameObject.SetActive(true);
         SoundPlayer.Instance.StopSong();
 
-        _catsCount = 0;
+        _dissolvedCount = 0;
 
         int i = 0;
         foreach (var cat in reward)
@@ -63,7 +63,7 @@ public class RewardScreen : ScreenBase
         }
         _currentReward = 0;
         _panels[_currentReward].Show();
-        _essenseReward = 0;
+        _essenceReward = 0;
         _diamondReward = 0;
         RewardNumber.text = Dordevel.Localizator.localized("your_reward").AsFormat(1, _rewards.Length);
     }
@@ -122,29 +122,29 @@ public class RewardScreen : ScreenBase
             if (i < GameValues.catRewardMaxCount - 1)
             {
                 // Roll 0-99: 70% give 10, 20% give 25, 10% give 50.
-                int rand = Random.Range(0, 100);
+                int roll = Random.Range(0, 100);
                 int count = 0;
-                Color col = new Color(1, 1, 1, 0);
-                if (rand < 70)
+                Color tint = new Color(1, 1, 1, 0);
+                if (roll < 70)
                 {
                     count = 10;
                 }
-                else if (rand < 90)
+                else if (roll < 90)
                 {
                     count = 25;
-                    col = new Color(1, 0, 0, 0);
+                    tint = new Color(1, 0, 0, 0);
                 }
-                else if (rand < 100)
+                else if (roll < 100)
                 {
                     count = 50;
-                    col = new Color(0.8f, 0.8f, 0, 0);
+                    tint = new Color(0.8f, 0.8f, 0, 0);
                 }
 
                 // Child 5 is the count text and child 0 the tinted cat image, matching the order
                 // _dissolveCat reads.
                 FinalRewardCats[i].transform.GetChild(5).GetComponent<Text>().text = "+" + count;
-                FinalRewardCats[i].transform.GetChild(0).GetComponent<Image>().color = col;
-                _essenseReward += count;
+                FinalRewardCats[i].transform.GetChild(0).GetComponent<Image>().color = tint;
+                _essenceReward += count;
             }
         }
         // bonus for all cats in book
@@ -153,18 +153,18 @@ public class RewardScreen : ScreenBase
             //diamond bonus
             _diamondReward += 1;
             // essense bonus
-            _essenseReward = (int)(_essenseReward * 1.8f);
+            _essenceReward = (int)(_essenceReward * 1.8f);
         }
 
         // Basket boosts apply after the full-set bonus. E.g. 3 cats at 10 = 30; full set gives 54;
         // MoreEssence gives 59.
         if (RoomController.Instance.CurrentRoom.currentBasket.Boost == BasketBoosters.MoreEssence)
         {
-            _essenseReward = (int)(_essenseReward * 1.1f);
+            _essenceReward = (int)(_essenceReward * 1.1f);
         }
         if (RoomController.Instance.CurrentRoom.currentBasket.Boost == BasketBoosters.EssenseIncome)
         {
-            _essenseReward = (int)(_essenseReward * 1.2f);
+            _essenceReward = (int)(_essenceReward * 1.2f);
         }
         if(RoomController.Instance.CurrentRoom.currentBasket.Boost == BasketBoosters.MoreCrystall)
         {
@@ -175,10 +175,10 @@ public class RewardScreen : ScreenBase
         // int rounds down.
         if (BoostersControllerCat.IsBoosting && GameValues.CurrentBooster == 2)
         {
-            float bst = 1.2f;
+            float multiplier = 1.2f;
             if (RoomController.Instance.CurrentRoom.currentBasket.Boost == BasketBoosters.BoostBooster)
-                bst = 1.25f;
-            _essenseReward = (int)(_essenseReward * bst);
+                multiplier = 1.25f;
+            _essenceReward = (int)(_essenceReward * multiplier);
         }
 
 
@@ -189,7 +189,7 @@ public class RewardScreen : ScreenBase
         // The total fades in after one second per cat, when the staggered spins are done.
         FinalRewardEssenseCount.DOFade(1, 0.4f).SetDelay(_rewards.Length);
         FinalRewardDiamondText.text = "+" + _diamondReward;
-        FinalRewardEssenseCount.text = "+" + _essenseReward;
+        FinalRewardEssenseCount.text = "+" + _essenceReward;
 
         float y = FinalRewardEssenseCount.transform.position.y;
         float z = FinalRewardEssenseCount.transform.position.z;
@@ -218,20 +218,20 @@ public class RewardScreen : ScreenBase
         Image cat1 = cat.transform.GetChild(0).GetComponent<Image>();
         Image cat1Light = cat.transform.GetChild(1).GetComponent<Image>();
         Image cat2Light = cat.transform.GetChild(2).GetComponent<Image>();
-        ParticleSystem ps = cat.transform.GetChild(3).GetComponent<ParticleSystem>();
-        Image essenseRecieved = cat.transform.GetChild(4).GetComponent<Image>();
+        ParticleSystem particles = cat.transform.GetChild(3).GetComponent<ParticleSystem>();
+        Image essenceReceived = cat.transform.GetChild(4).GetComponent<Image>();
 
 
-        Text essenseRecievedText = cat.transform.GetChild(5).GetComponent<Text>();
+        Text essenceReceivedText = cat.transform.GetChild(5).GetComponent<Text>();
         cat1.gameObject.SetActive(true);
         cat1Light.gameObject.SetActive(true);
         cat1Light.color = new Color(1, 1, 1, 0);
         cat2Light.gameObject.SetActive(true);
         cat2Light.color = new Color(1, 1, 1, 0);
-        essenseRecieved.gameObject.SetActive(true);
-        essenseRecieved.color = new Color(1, 1, 1, 0);
-        essenseRecievedText.gameObject.SetActive(true);
-        essenseRecievedText.color = new Color(1, 1, 1, 0);
+        essenceReceived.gameObject.SetActive(true);
+        essenceReceived.color = new Color(1, 1, 1, 0);
+        essenceReceivedText.gameObject.SetActive(true);
+        essenceReceivedText.color = new Color(1, 1, 1, 0);
         Sequence seq = DOTween.Sequence();
         seq.Append(cat2Light.DOFade(1f, 0.2f).OnComplete(() => {
                 cat.color = new Color(1, 1, 1, 0);
@@ -241,14 +241,14 @@ public class RewardScreen : ScreenBase
             .Append(cat1Light.DOFade(0, 0.2f))
             .Join(cat1.DOFade(1f, 0.2f).SetEase(Ease.Linear))
             .Append(cat1.DOFade(0, 0.2f).SetEase(Ease.Linear).OnComplete(() => {
-                ps.gameObject.SetActive(true);
-                ps.Emit(20);
+                particles.gameObject.SetActive(true);
+                particles.Emit(20);
             }))
-            .Append(essenseRecieved.DOFade(1f, 0.4f))
-            .Join(essenseRecievedText.DOFade(1f, 0.4f))
-            .Append(essenseRecieved.transform.DOMoveX(0.0f, 0.5f).SetDelay(0.8f))
-            .Join(essenseRecieved.transform.DOMoveY(0.0f, 0.5f))
-            .Join(essenseRecievedText.DOFade(0f, 0.4f))
+            .Append(essenceReceived.DOFade(1f, 0.4f))
+            .Join(essenceReceivedText.DOFade(1f, 0.4f))
+            .Append(essenceReceived.transform.DOMoveX(0.0f, 0.5f).SetDelay(0.8f))
+            .Join(essenceReceived.transform.DOMoveY(0.0f, 0.5f))
+            .Join(essenceReceivedText.DOFade(0f, 0.4f))
             .OnComplete(() => {
                 _countDissolve();
             });
@@ -260,8 +260,8 @@ public class RewardScreen : ScreenBase
     /// </summary>
     private void _countDissolve()
     {
-        _catsCount++;
-        if (_catsCount == GameValues.catRewardMaxCount - 1)
+        _dissolvedCount++;
+        if (_dissolvedCount == GameValues.catRewardMaxCount - 1)
         {
             ButtonFinish.transform.DOKill();
             ButtonFinish.transform.DOMoveY(-3, 1f);
@@ -276,7 +276,7 @@ public class RewardScreen : ScreenBase
     public void GetRewards()
     {
         ScreenControllerCat.Instance.RateUsWindow.Show();
-        GameValues.Money += _essenseReward;
+        GameValues.Money += _essenceReward;
         GameValues.Diamonds += _diamondReward;
         // The book progress on the top bar follows the cats this reward opened.
         ScreenControllerCat.Instance.topBar.UpdateBookState();

@@ -179,26 +179,26 @@ public class Room : MonoBehaviour
     {
         TimeGame = DateTime.Now.AddSeconds(2.0);
 
-        int ts = 0;
+        int shortenBy = 0;
         // A ReduceTimeMiniGame basket adds a fifth to the cut for games 0 and 1 (1500 to 1800,
         // 1200 to 1440) and 60 seconds for game 2.
         bool boosted = currentBasket.Boost == BasketBoosters.ReduceTimeMiniGame;
         if (minigameCode == 0) {
-            ts = 1500 + (boosted ? 300 : 0);
+            shortenBy = 1500 + (boosted ? 300 : 0);
         }
         if (minigameCode == 1) {
-            ts = 1200 + (boosted ? 240 : 0);
+            shortenBy = 1200 + (boosted ? 240 : 0);
         }
         if (minigameCode == 2) {
-            ts = 600 + (boosted ? 60 : 0) + ScreenControllerCat.Instance.bubbleGameScreen._time;
+            shortenBy = 600 + (boosted ? 60 : 0) + ScreenControllerCat.Instance.bubbleGameScreen._time;
         }
 
         // This overwrites every value chosen above, so each win cuts the timer by 3600 seconds.
-        ts = 3600;
+        shortenBy = 3600;
 
         ScreenControllerCat.Instance.choiceScreen.FinishGame();
 
-        TimerObject.ShortenTime(ts);
+        TimerObject.ShortenTime(shortenBy);
         SoundPlayer.Instance.PlaySingle(SoundPlayer.Instance.Win);
     }
 

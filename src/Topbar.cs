@@ -24,7 +24,7 @@ public class Topbar : MonoBehaviour
     public GameObject ImportantBook;
 
     private bool _active;
-    private bool _showed;
+    private bool _hiding;
 
     private Vector2 _activePosition;
     private Vector2 _inactivePosition;
@@ -204,12 +204,12 @@ public class Topbar : MonoBehaviour
     }
 
     /// <summary>
-    /// _showed false means sliding toward the visible position; Hide sets it true to slide back up.
+    /// _hiding false means sliding toward the visible position; Hide sets it true to slide back up.
     /// </summary>
     public void Show()
     {
         _active = true;
-        _showed = false;
+        _hiding = false;
 
         ScreenControllerCat.Instance.roomPanel.SetButtonVisible(true);
     }
@@ -217,7 +217,7 @@ public class Topbar : MonoBehaviour
     public void Hide()
     {
         _active = true;
-        _showed = true;
+        _hiding = true;
 
         ScreenControllerCat.Instance.roomPanel.SetButtonVisible(false);
     }
@@ -226,7 +226,7 @@ public class Topbar : MonoBehaviour
     {
         if (!_active) return;
 
-        if (_showed)
+        if (_hiding)
         {
             // Lerp by deltaTime eases toward the target without landing exactly. Hiding uses rate
             // 1 and showing rate 5, so the bar appears faster than it leaves.
@@ -269,7 +269,7 @@ public class Topbar : MonoBehaviour
     /// Credits every full restore period that passed, e.g. after a long absence, up to maxHearts.
     /// Nothing is added when hearts are already at max or no timer runs.
     /// </summary>
-    private void CheckCicles()
+    private void CheckCycles()
     {
         if (PlayerData.ResourcesData.GetCurrencyAmount(CurrencyType.Heart) >= GameValues.maxHearts) return;
         if (!MyTimer.HasCustomeTimer(MyTimer.heartKey))
@@ -278,15 +278,15 @@ public class Topbar : MonoBehaviour
         }
 
 
-        var fullCicles = MyTimer.CustomeTimeGetFullCiclesWithReSetTimer(MyTimer.heartKey);
+        var fullCycles = MyTimer.CustomeTimeGetFullCiclesWithReSetTimer(MyTimer.heartKey);
         // No more than the missing hearts; once full, the timer stops as in OrdinaryCheckHeartTimer.
         var missing = GameValues.maxHearts - PlayerData.ResourcesData.GetCurrencyAmount(CurrencyType.Heart);
-        if (fullCicles >= missing)
+        if (fullCycles >= missing)
         {
-            fullCicles = missing;
+            fullCycles = missing;
             MyTimer.StopCustomeTimer(MyTimer.heartKey);
         }
-        PlayerData.ResourcesData.AddCurency(CurrencyType.Heart, fullCicles);
+        PlayerData.ResourcesData.AddCurency(CurrencyType.Heart, fullCycles);
 
     }
 
@@ -298,14 +298,14 @@ public class Topbar : MonoBehaviour
     public IEnumerator OrdinaryCheckHeartTimer()
     {
         var needStart = false;
-        CheckCicles();
+        CheckCycles();
         if (MyTimer.HasCustomeTimer(MyTimer.heartKey))
         {
             heartTime = MyTimer.GetCustomeTimeInString(MyTimer.heartKey);
-            var timer = MyTimer.GetCustomeTimeInSeconds(MyTimer.heartKey); //pass time
+            var passedSeconds = MyTimer.GetCustomeTimeInSeconds(MyTimer.heartKey); //pass time
             // A finished period adds one heart. The timer restarts only while hearts stay below
             // max; otherwise it stops and the pending refill notice is dropped.
-            if (timer >= MyTimer.heartRestorePeriod)//full cicle
+            if (passedSeconds >= MyTimer.heartRestorePeriod)//full cicle
             {
                 PlayerData.ResourcesData.AddCurency(CurrencyType.Heart,1);
                 if (PlayerData.ResourcesData.GetCurrencyAmount(CurrencyType.Heart) < GameValues.maxHearts)//need add to next cicle

@@ -86,26 +86,26 @@ public class MapController: ScreenBase
         // Only the first text asset found under MiniGames/ is read; every 7 lines form one map.
         var textFiles = Resources.LoadAll("MiniGames/", typeof(TextAsset));
         var lines = ((TextAsset)textFiles[0]).text.Split('\n');
-        var j = 0;
-        var temp = new int[7][];
+        var row = 0;
+        var map = new int[7][];
         // The last split line is skipped, so the file is expected to end with a newline; a
         // trailing partial group of fewer than 7 lines is dropped.
         for(var i = 0; i<lines.Length -1; i ++)
         {
-            temp[j] = new int[5];
-            for(var k = 0; k<temp[j].Length;k++)
+            map[row] = new int[5];
+            for(var column = 0; column<map[row].Length;column++)
             {
                 // Each line needs at least 5 characters; a shorter line throws IndexOutOfRange.
-                if(lines[i][k]!='x')
-                    temp[j][k] = (int)Char.GetNumericValue(lines[i][k]);
+                if(lines[i][column]!='x')
+                    map[row][column] = (int)Char.GetNumericValue(lines[i][column]);
                 else
-                    temp[j][k] = 32;
+                    map[row][column] = 32;
             }
-            j++;
-            if (j==7){
-                j=0;
-                _maps.Add(temp);
-                temp = new int[7][];
+            row++;
+            if (row==7){
+                row=0;
+                _maps.Add(map);
+                map = new int[7][];
             }
         }
         for (int i = 0; i < _plates.Length;i++ )
@@ -143,17 +143,17 @@ public class MapController: ScreenBase
     public bool CheckWin()
     {
 
-        foreach (var t in Paths)
+        foreach (var path in Paths)
         {
-            if (t.Count == 0)
+            if (path.Count == 0)
             {
                 return false;
             }
-            if (t[0].myType != t[t.Count-1].myType)
+            if (path[0].myType != path[path.Count-1].myType)
             {
                 return false;
             }
-            if (t[0] == t[t.Count-1])
+            if (path[0] == path[path.Count-1])
             {
                 return false;
             }
@@ -176,12 +176,12 @@ public class MapController: ScreenBase
         get
         {
             List<PlateType> result = new List<PlateType>();
-            List<PlateType> idle = Enumerable.Range(0, 5).Select(p => (PlateType) p).ToList();
+            List<PlateType> available = Enumerable.Range(0, 5).Select(p => (PlateType) p).ToList();
             for(int i = 0;i < TypeOfColors.Length;i++)
             {
-                var t = idle.RandomIn();
-                result.Add(t);
-                idle.Remove(t);
+                var type = available.RandomIn();
+                result.Add(type);
+                available.Remove(type);
             }
             return result.ToArray();
         }
@@ -194,27 +194,26 @@ public class MapController: ScreenBase
         ObjectByType = AllObjectsType;
         ObjectByType.Shuffle();
         ColorByType = new Dictionary<PlateType, ColorType>();
-        var j = 0;
-        foreach (var t in ObjectByType)
+        var colorIndex = 0;
+        foreach (var type in ObjectByType)
         {
-              ColorByType.Add(t,TypeOfColors[j++]);  
+              ColorByType.Add(type,TypeOfColors[colorIndex++]);  
         }
 
         // Picks a random map, then with chance 1/3 each flips it horizontally, vertically, or
         // leaves it.
-        var l = Random.Range(0, _maps.Count);
-        _map = _maps[l];
+        _map = _maps[Random.Range(0, _maps.Count)];
         _w = _map[0].Length;
         _h = _map.Length;
-        int r = Random.Range(0, 3);
-        if (r == 0)
+        int flip = Random.Range(0, 3);
+        if (flip == 0)
             _map = _map.FlipMatrixHorizontally();
-        else if (r == 1)
+        else if (flip == 1)
             _map = _map.FlipMatrixVertically();
         // Parks every plate off screen at x = -7 so Update can slide them in one by one.
         for (int i = 0; i < _plates.Length; i++)
             _plates[i].transform.position = new Vector3(-7, _plates[i].Position.y, 0);
-        bool em = false;
+        bool needsFourthPath = false;
         // Plates are assumed to be ordered row-major: plate index = y*5 + x, e.g. cell (x=2, y=3)
         // is plate 17.
         for (int x = 0; x < _w;x ++)
@@ -225,15 +224,15 @@ public class MapController: ScreenBase
                 var val = _map[y][x]-1;
                 // Values 1..4 map through the shuffled ObjectByType; larger values (32) are cast
                 // straight to a PlateType.
-                var t = val.InRange(0, 3) ? ObjectByType[val] : (PlateType) val;
-                _plates[y*_w + x].SetType(t);
+                var type = val.InRange(0, 3) ? ObjectByType[val] : (PlateType) val;
+                _plates[y*_w + x].SetType(type);
                 if (_map[y][x] == 4)
-                    em = true;
+                    needsFourthPath = true;
             }
              _plates[y * _w + x].SetPosition(x, y);
         }
         // A fourth path is needed only when the map holds a value-4 piece.
-        Paths = em ? new List<Plate>[4]:new List<Plate>[3];
+        Paths = needsFourthPath ? new List<Plate>[4]:new List<Plate>[3];
         for (int i = 0; i < Paths.Length; i++)
         {
             Paths[i] = new List<Plate>();

@@ -244,12 +244,11 @@ public class Plate:MonoBehaviour
                         rotZ = 90;
                     var col = new Color();
 
-                    var myTypeIndex = _controller.CurrentTypeIndex;
+                    var currentTypeIndex = _controller.CurrentTypeIndex;
                     // Maps a colour index back through ColorType order into Colors, so Colors must
                     // follow the ColorType enum order.
-                    var type = _controller.TypeOfColors[myTypeIndex];
-                    var index = (int) type;
-                    col = _controller.Colors[index];
+                    var type = _controller.TypeOfColors[currentTypeIndex];
+                    col = _controller.Colors[(int) type];
                     _child.color = col;
                     _child.transform.localRotation = Quaternion.Euler(0, 0, rotZ);
                     _child.sprite = sprite;
@@ -272,8 +271,7 @@ public class Plate:MonoBehaviour
     {
         // Blocked cells have no colour of their own, so the colour being drawn is used instead.
         var i = myType!=PlateType.None?child_typeIndex:_controller.CurrentTypeIndex;
-        var l = _controller.Paths[i];
-        foreach (var p in l)
+        foreach (var p in _controller.Paths[i])
         {
                 p.RemoveChild();
         }
@@ -315,21 +313,21 @@ public class Plate:MonoBehaviour
             _child.transform.localRotation = Quaternion.Euler(0, 0, angle);
             return;
         }
-        // For a turn, rotation plus a mirror on x (v) or y (h) picks one of four corner
+        // For a turn, rotation plus a mirror on x (scaleX) or y (scaleY) picks one of four corner
         // orientations.
-        var h = 1;
-        var v = 1;
+        var scaleY = 1;
+        var scaleX = 1;
         if (_sourceLine.x < destination.x && _sourceLine.y < destination.y)//BottomLeft
         {
             if (_sourceLine.x == MapPosition.x)
-                h = -1;
+                scaleY = -1;
             else
                 angle = -90;
         }
         if (_sourceLine.x > destination.x && _sourceLine.y > destination.y)//TopRight
         {
             if (_sourceLine.x == MapPosition.x)
-                v = -1;
+                scaleX = -1;
             else
                 angle = 90;
         }
@@ -340,7 +338,7 @@ public class Plate:MonoBehaviour
             else
             {
                 angle = 90;
-                v = -1;
+                scaleX = -1;
             }
         }
         if (_sourceLine.x < destination.x && _sourceLine.y > destination.y)//BottomRight
@@ -348,7 +346,7 @@ public class Plate:MonoBehaviour
             if (_sourceLine.x != MapPosition.x)
             {
                 angle = 90;
-                h = -1;
+                scaleY = -1;
             }
             else
             {
@@ -358,7 +356,7 @@ public class Plate:MonoBehaviour
 
         _child.sprite = sprite;
         _child.transform.localRotation = Quaternion.Euler(0, 0, angle);
-        _child.transform.localScale = new Vector3(v, h, 0);
+        _child.transform.localScale = new Vector3(scaleX, scaleY, 0);
     }
 
     /// <summary>
