@@ -31,14 +31,14 @@ public class BreedingController : MonoBehaviour
     /// </summary>
     public int GetBreedTime()
     {
-        float isBoosting = 1;
+        float boostMultiplier = 1;
         int boostTime = 0;
         if (BoostersControllerCat.IsBoosting && GameValues.CurrentBooster == 1)
         {
-            isBoosting = (0.8f);
+            boostMultiplier = (0.8f);
             if (RoomController.Instance.CurrentRoom.currentBasket.Boost == BasketBoosters.BoostBooster)
             {
-                isBoosting = 0.75f;
+                boostMultiplier = 0.75f;
             }
         }
         if (RoomController.Instance.CurrentRoom.currentBasket.Boost == BasketBoosters.ReduceTimeBreeding)
@@ -50,7 +50,7 @@ public class BreedingController : MonoBehaviour
         // time is a fixed 10, or 3 with the time-reducing basket.
         if (BookController.Instance.currentBook._bookName != "1")
         {
-            return (int) (isBoosting * MyTimer.breedTime - boostTime);
+            return (int) (boostMultiplier * MyTimer.breedTime - boostTime);
         }
         else
         {

@@ -29,9 +29,9 @@ public class Card: MonoBehaviour
 
 	private bool _busy;
 
-	private bool _fliping;
+	private bool _flipping;
 
-    private bool _spining;
+    private bool _spinning;
 
 	private CardController _controller;
 
@@ -97,14 +97,14 @@ public class Card: MonoBehaviour
         {
             return;
         }
-        _fliping = true;
+        _flipping = true;
         _busy = true;
         
     }
 
     public void FlipBack()
     {
-        _fliping = true;
+        _flipping = true;
         _busy = true;
     }
 
@@ -117,8 +117,8 @@ public class Card: MonoBehaviour
 		FaceUp = false;
 		renderer.sprite = BackImage;
 		_reset();
-        _fliping = false;
-	    _spining = false;
+        _flipping = false;
+	    _spinning = false;
 
 	}
 
@@ -133,21 +133,21 @@ public class Card: MonoBehaviour
 
     public void Spin()
     {
-        _spining = true;
+        _spinning = true;
         _busy = false;
     }
 
 	private void Update()
     {
-        if (_spining)
+        if (_spinning)
         {
-            float rotingValue = 10f;
-           transform.localRotation = Quaternion.Euler(0, transform.localRotation.eulerAngles.y + rotingValue, 0);
+            float rotationStep = 10f;
+           transform.localRotation = Quaternion.Euler(0, transform.localRotation.eulerAngles.y + rotationStep, 0);
             if (Mathf.Abs(transform.localRotation.eulerAngles.y - 90) < 10f)
                 _flip();
             if (transform.localScale.x < 1)
             {
-                transform.localScale += new Vector3(rotingValue/100,rotingValue/100);
+                transform.localScale += new Vector3(rotationStep/100,rotationStep/100);
             }
             if ((transform.position - Position).magnitude > 0.1f)
             {
@@ -157,11 +157,11 @@ public class Card: MonoBehaviour
             }
         }
 		if (!_busy) return;
-		if (_fliping)
+		if (_flipping)
 		{
-			float rotingValue = 10f;
+			float rotationStep = 10f;
 
-			transform.localRotation = Quaternion.Euler(0, transform.localRotation.eulerAngles.y + rotingValue, 0);
+			transform.localRotation = Quaternion.Euler(0, transform.localRotation.eulerAngles.y + rotationStep, 0);
 			if (!_done)
 			{
 				// Flip passes 90 degrees after about 9 frames at 10 degrees each; the sprite is
@@ -178,7 +178,7 @@ public class Card: MonoBehaviour
 				// cards that ended face up.
 				if (Mathf.Abs(transform.localRotation.eulerAngles.y) < 0.5f)
 				{
-					_fliping = false;
+					_flipping = false;
 					_reset();
 					if (FaceUp)
 					{

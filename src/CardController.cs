@@ -21,7 +21,7 @@ public class CardController : ScreenBase
 
 	private Card _currentCard;
 
-	private int currentCard;
+	private int currentCardIndex;
 
 	public override void Show()
 	{
@@ -30,7 +30,7 @@ public class CardController : ScreenBase
 		gameObject.SetActive(true);
 		_cards = new Card[transform.childCount];
 		_currentCard = null;
-		currentCard = 0;
+		currentCardIndex = 0;
 		for (int i = 0;i < transform.childCount;i++)
 		{
 			_cards[i] = transform.GetChild(i).GetComponent<Card>();
@@ -101,7 +101,7 @@ public class CardController : ScreenBase
                 _currentCard.FlipBack();
                 card.FlipBack();
                 _currentCard = null;
-                currentCard= 0;
+                currentCardIndex= 0;
             }
         }
         
@@ -130,36 +130,36 @@ public class CardController : ScreenBase
     {
         if (givingCards)
         {
-            if (_cards[currentCard].Begin(new Vector3(0, -7, 0)))
+            if (_cards[currentCardIndex].Begin(new Vector3(0, -7, 0)))
             {
-                if (currentCard < _cards.Length - 1)
+                if (currentCardIndex < _cards.Length - 1)
                 {
-                    currentCard ++;
+                    currentCardIndex ++;
                 }
                 else
                 {
                     givingCards = false;
-                    currentCard = 0;
+                    currentCardIndex = 0;
                 }
             }
         }
         if (collectingCards)
         {
-            if (_cards[currentCard] == _currentCard)
+            if (_cards[currentCardIndex] == _currentCard)
             {
-                if(currentCard<_cards.Length)
-                    currentCard++;
+                if(currentCardIndex<_cards.Length)
+                    currentCardIndex++;
             }
             else
-            if (_cards[currentCard].End(new Vector3(0, -7, 0)))
+            if (_cards[currentCardIndex].End(new Vector3(0, -7, 0)))
             {
-                if (currentCard < _cards.Length)
+                if (currentCardIndex < _cards.Length)
                 {
-                    currentCard++;
+                    currentCardIndex++;
                 }
             }
             // Collection finishes once the last card is sent off, then resets and grants the reward.
-            if (currentCard == _cards.Length)
+            if (currentCardIndex == _cards.Length)
             {
                 _reset();
             }
@@ -174,7 +174,7 @@ public class CardController : ScreenBase
         givingCards = false;
         collectingCards = false;
         _opened = 0;
-        currentCard = 0;
+        currentCardIndex = 0;
 
         for (int i = 0; i < _cards.Length; i++)
         {
@@ -195,7 +195,7 @@ public class CardController : ScreenBase
         givingCards = false;
         collectingCards = false;
         _opened = 0;
-        currentCard = 0;
+        currentCardIndex = 0;
 
         for (int i = 0; i < _cards.Length; i++)
         {

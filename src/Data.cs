@@ -112,11 +112,11 @@ public class Book
         newBook._bookName = bookName;
         var serialized = Resources.Load<SerializedBook>("Cats/" + bookName);
         // The book name must parse as a number; the cat book index is 0-based, so "3" becomes 2.
-        int i = Convert.ToInt16(bookName) - 1;
+        int bookIndex = Convert.ToInt16(bookName) - 1;
         for (int j = 0; j < serialized.Textures.Length; j++)
         {
             // Every cat starts at 25 percent before saved values are applied.
-            newBook.Cats.Add(new Cat(j, 25, serialized.Textures[j]){Book = i});
+            newBook.Cats.Add(new Cat(j, 25, serialized.Textures[j]){Book = bookIndex});
         }
 
         // With the shared "Initialized" flag present, saved progress is used instead of the

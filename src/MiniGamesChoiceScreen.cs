@@ -253,23 +253,23 @@ public class MiniGamesChoiceScreen : ScreenBase
         bubblePlayed = 0;
     }
 
-    private void _start(int i)
+    private void _start(int card)
     {
-        if (i == 0)
+        if (card == 0)
             return;
-        if (i == 1)
+        if (card == 1)
         {
             room.StartMatch3Card();
             return;
         }
 
-        if (i == 2)
+        if (card == 2)
         {
             RemoveHeart();
             ScreenControllerCat.Instance.gameScreen.Show();
             return;
         }
-        if (i == 3)
+        if (card == 3)
         {
             RemoveHeart();
             ScreenControllerCat.Instance.connectGameScreen.Show();
