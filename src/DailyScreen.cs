@@ -35,7 +35,7 @@ public class DailyScreen : MonoBehaviour
 
         money = 100;
         // Coins are credited at once; the 1 second wait below only delays the display.
-        GameValues.Money += 100;
+        GameValues.Money += money;
 
         BoxBasic.sprite = SpriteBasicOpened;
 
@@ -50,7 +50,7 @@ public class DailyScreen : MonoBehaviour
         _gave = true;
 
         money = 350;
-        GameValues.Money += 350;
+        GameValues.Money += money;
 
         BoxPremium.sprite = SpritePremiumOpened;
 

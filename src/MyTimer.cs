@@ -25,16 +25,12 @@ public class MyTimer : MonoBehaviour
 		}
 		
 		// ToBinary keeps DateTime.Kind, so the stored local time round-trips through FromBinary.
-		long temp = DateTime.Now.ToBinary();
-
-		PlayerPrefs.SetString(key, temp.ToString());
+		PlayerPrefs.SetString(key, DateTime.Now.ToBinary().ToString());
 	}
 
     public static void HardStartCustomeTimer(string key)
     {
-        long temp = DateTime.Now.ToBinary();
-
-        PlayerPrefs.SetString(key, temp.ToString());
+        PlayerPrefs.SetString(key, DateTime.Now.ToBinary().ToString());
     }
 
     public static int GetCustomeTimeInSeconds(string key)
@@ -46,9 +42,7 @@ public class MyTimer : MonoBehaviour
 		}
 
 
-		long temp = Convert.ToInt64(PlayerPrefs.GetString(key));
-
-		DateTime oldDate = DateTime.FromBinary(temp);
+		DateTime oldDate = DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString(key)));
 
 		var difference = DateTime.Now.Subtract(oldDate);
 		return (int)difference.TotalSeconds;
@@ -64,9 +58,7 @@ public class MyTimer : MonoBehaviour
 		}
 
 
-		long temp = Convert.ToInt64(PlayerPrefs.GetString(key));
-
-		DateTime oldDate = DateTime.FromBinary(temp);
+		DateTime oldDate = DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString(key)));
 
 		// Time left in the current heart period, formatted hh:mm:ss; goes negative once the period
 		// has passed.
@@ -88,22 +80,20 @@ public class MyTimer : MonoBehaviour
 		}
 
 
-		long temp = Convert.ToInt64(PlayerPrefs.GetString(key));
-
-		DateTime oldDate = DateTime.FromBinary(temp);
+		DateTime oldDate = DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString(key)));
 
 		var difference = DateTime.Now.Subtract(oldDate);
 
-		int fulCount = (int)difference.TotalSeconds/heartRestorePeriod;
-		if (fulCount < 1)
+		int fullCycles = (int)difference.TotalSeconds/heartRestorePeriod;
+		if (fullCycles < 1)
 			return 0;
 
-		int ost = (int)difference.TotalSeconds % heartRestorePeriod;
-		var newDate = DateTime.Now.AddSeconds(-ost);
+		int remainder = (int)difference.TotalSeconds % heartRestorePeriod;
+		var newDate = DateTime.Now.AddSeconds(-remainder);
 
 		PlayerPrefs.SetString(key, newDate.ToBinary().ToString());
 
-		return fulCount;
+		return fullCycles;
 	}
 
 	public static void StopCustomeTimer(string key)

@@ -18,12 +18,12 @@ public class ProbabiltyPanel : MonoBehaviour
     public GameObject NotInternetPopup;
 
     private int _percent;
-    private int countWathed = 0;
+    private int watchedCount = 0;
     /// <summary>
     /// Takes the percent to display; replays the text pop-in and the button pulse from a fresh
     /// state each call, killing earlier tweens first.
     /// </summary>
-    public void Show(int probabilty)
+    public void Show(int probability)
     {
         if(!VAButtonComponent)
         {
@@ -31,13 +31,13 @@ public class ProbabiltyPanel : MonoBehaviour
         }
        
         VAButtonPercentLabel.text = "+" + GameValues.ProbabilityPercentIncrementor + "%";
-        _percent = probabilty;
+        _percent = probability;
         gameObject.SetActive(true);
         ProbabilityText.transform.localScale = new Vector3(0,0,0);
         ProbabilityText.transform.DOKill();
         ProbabilityText.transform.DOScale(new Vector3(1,1,1), 0.9f).SetEase(Ease.OutElastic);
 
-        ProbabilityText.text = probabilty + "%";
+        ProbabilityText.text = probability + "%";
         VAButton.SetActive(false);
         VAButton.transform.localScale = Vector3.one;
         VAButton.transform.DOKill();
@@ -102,7 +102,7 @@ public class ProbabiltyPanel : MonoBehaviour
             { "bookName", BookController.Instance.currentBook._bookName},
             {"CatsOpened", BookController.Instance.currentBook.CatsOpened },
             { "probability",   RoomController.Instance.CurrentRoom.RoomPercent},
-            {"count", ++countWathed}
+            {"count", ++watchedCount}
         });
         RoomController.Instance.CurrentRoom.IncreasePercent();
         _percent = RoomController.Instance.CurrentRoom.GetCurrentPercent();

@@ -56,22 +56,22 @@ public class RoomController : MonoBehaviour
     /// A room whose slot is not bought opens the shop at page 1 instead and leaves the current room
     /// unchanged. Slots, Rooms and FrontDecalSprites share one index.
     /// </summary>
-    public void ShowRoom(int room)
+    public void ShowRoom(int roomIndex)
     {
-        if (Slots[room].Bought == false)
+        if (Slots[roomIndex].Bought == false)
         {
             ScreenControllerCat.Instance.shop.Show();
             ScreenControllerCat.Instance.shop.SetPage(1);
             return;
         }
         
-        Amplitude.Instance.logEvent("Show_room", new Dictionary <string, object> { {"room",Rooms[room].RoomName } });
+        Amplitude.Instance.logEvent("Show_room", new Dictionary <string, object> { {"room",Rooms[roomIndex].RoomName } });
         CurrentRoom.Hide();
-        Rooms[room].Show();
-        CurrentRoom = Rooms[room];
-        CurrentRoomIndex = room;
+        Rooms[roomIndex].Show();
+        CurrentRoom = Rooms[roomIndex];
+        CurrentRoomIndex = roomIndex;
         // The decal animator runs only in the first room.
-        if (room == 0)
+        if (roomIndex == 0)
         {
             FrontDecal.GetComponent<Animator>().enabled = true;
         }
@@ -81,9 +81,9 @@ public class RoomController : MonoBehaviour
         }
 		
 		// A null sprite entry hides the decal for that room.
-		if (FrontDecalSprites[room] != null)
+		if (FrontDecalSprites[roomIndex] != null)
 		{
-			FrontDecal.sprite = FrontDecalSprites[room];
+			FrontDecal.sprite = FrontDecalSprites[roomIndex];
 			FrontDecal.enabled = true;
 		}
 		else

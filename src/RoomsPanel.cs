@@ -34,7 +34,7 @@ public class RoomsPanel : MonoBehaviour {
     /// <summary>
     /// -999 marks that the parent's rest x has not been captured yet.
     /// </summary>
-    float _x0 = -999;
+    float _restX = -999;
 
     public void Show()
     {
@@ -47,30 +47,30 @@ public class RoomsPanel : MonoBehaviour {
         
         // The rest x is captured once, on the first show, so repeated shows slide from the same
         // base.
-        if(_x0 == -999)
+        if(_restX == -999)
         {
-            _x0 = transform.parent.position.x;
+            _restX = transform.parent.position.x;
         }
-        float deltha = 1.25f;
+        float delta = 1.25f;
         
         // Taller-than-wide ratios checked in turn; the 4:3 check runs last and overrides the 16:10
-        // value. E.g. 1024x768 gives 0.75, below both limits, so deltha is 1.6.
+        // value. E.g. 1024x768 gives 0.75, below both limits, so delta is 1.6.
         if ((Screen.height / (float)Screen.width) - (16f / 10) < 0.1)
         {
-            deltha = 1.4f;
+            delta = 1.4f;
         }
         if ((Screen.height / (float)Screen.width) - (4f / 3) < 0.1)
         {
-            deltha = 1.6f;
+            delta = 1.6f;
         }
 
-        transform.parent.DOMoveX(_x0 -deltha, 0.8f);
+        transform.parent.DOMoveX(_restX -delta, 0.8f);
     }
 
     public void Hide()
     {
         _shown = false;
-        transform.parent.DOMoveX(_x0, 0.8f);
+        transform.parent.DOMoveX(_restX, 0.8f);
     }
 
     public void Toggle()
@@ -104,8 +104,7 @@ public class RoomsPanel : MonoBehaviour {
             }
             else if (room.IsBreeding)
             {
-                string time = room.TimerObject.GetTimeString();
-                btn.SetText(time);
+                btn.SetText(room.TimerObject.GetTimeString());
             }
             else
             {

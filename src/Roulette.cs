@@ -8,7 +8,7 @@ public class Roulette : MonoBehaviour
     int _currentCharacter;
     ScrollRect _scroll;
     public Action<int> ChooseItem;
-    bool _snaping;
+    bool _snapping;
     Vector2 _targetPosition;
     float _originY;
     RectTransform _contentPanel;
@@ -26,26 +26,26 @@ public class Roulette : MonoBehaviour
     {
         if (!_initialized)
             Start();
-        int currentC = (int)(_scroll.horizontalNormalizedPosition * Characters.Length);
-        if (currentC > Characters.Length - 1)
-            currentC = Characters.Length - 1;
-        if (currentC < 0)
-            currentC = 0;
+        int characterIndex = (int)(_scroll.horizontalNormalizedPosition * Characters.Length);
+        if (characterIndex > Characters.Length - 1)
+            characterIndex = Characters.Length - 1;
+        if (characterIndex < 0)
+            characterIndex = 0;
 
-        if (currentC != _currentCharacter)
+        if (characterIndex != _currentCharacter)
         {
-            _currentCharacter = currentC;
-            SnapTo(Characters[currentC].GetComponent<RectTransform>());
+            _currentCharacter = characterIndex;
+            SnapTo(Characters[characterIndex].GetComponent<RectTransform>());
             ChooseItem.Invoke(_currentCharacter);
         }
         for (var i = 0; i < Characters.Length; i++)
         {
             float x = Characters[i].GetComponent<RectTransform>().position.x;
-            float stepper = x - _scroll.flexibleWidth * (0.58f * _scroll.horizontalNormalizedPosition - 0.28f);
-            float _currentScale = 0.01f - (stepper * stepper) / 15f + 1f;
-            if (_currentScale < 0.01f)
-                _currentScale = 0.01f;
-            Characters[i].transform.localScale = new Vector3(_currentScale, _currentScale, 1);
+            float offset = x - _scroll.flexibleWidth * (0.58f * _scroll.horizontalNormalizedPosition - 0.28f);
+            float scale = 0.01f - (offset * offset) / 15f + 1f;
+            if (scale < 0.01f)
+                scale = 0.01f;
+            Characters[i].transform.localScale = new Vector3(scale, scale, 1);
         }
     }
 
@@ -58,7 +58,7 @@ public class Roulette : MonoBehaviour
     {
         Canvas.ForceUpdateCanvases();
 
-        _snaping = true;
+        _snapping = true;
         _targetPosition = (Vector2)_scroll.transform.InverseTransformPoint(_contentPanel.position) - (Vector2)_scroll.transform.InverseTransformPoint(target.position);
         _targetPosition.y = _originY;
         _targetPosition.x += _contentPanel.transform.parent.GetComponent<RectTransform>().rect.width / 2;
@@ -66,18 +66,18 @@ public class Roulette : MonoBehaviour
 
     public void StopSnaping()
     {
-        _snaping = false;
+        _snapping = false;
     }
 
     void Update()
     {
-        if (!_snaping)
+        if (!_snapping)
             return;
         _contentPanel.anchoredPosition += (_targetPosition - _contentPanel.anchoredPosition) / 10;
         if ((_contentPanel.anchoredPosition - _targetPosition).SqrMagnitude() < 0.1f)
         {
             _contentPanel.anchoredPosition = _targetPosition;
-            _snaping = false;
+            _snapping = false;
         }
     }
 

@@ -58,9 +58,9 @@ public class SlotController : MonoBehaviour
     /// <param name="number">Номер слота</param>
     public void LockSlot(int number)
     {
-        ((Transform)Slots[number].transform.GetChild(0)).gameObject.SetActive(true);
-        ((Transform)Slots[number].transform.GetChild(2)).gameObject.SetActive(true);
-        ((Transform)Slots[number].transform.GetChild(1)).gameObject.SetActive(false);
+        Slots[number].transform.GetChild(0).gameObject.SetActive(true);
+        Slots[number].transform.GetChild(2).gameObject.SetActive(true);
+        Slots[number].transform.GetChild(1).gameObject.SetActive(false);
     }
 
     /// <summary>

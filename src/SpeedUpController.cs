@@ -26,12 +26,12 @@ public class SpeedUpController : MonoBehaviour
 		this._parentRoom = parentRoom;
 	}
 
-	public void ShortenTime(int DecreaseBy)
+	public void ShortenTime(int decreaseBy)
 	{
 		this._decreaseBy = 1;
 		this._decreasing = false;
 		this._decreaseCounter = 0;
-		this._decreaseBy = DecreaseBy;
+		this._decreaseBy = decreaseBy;
 		base.transform.DOKill(false);
 		base.transform.DOScale(new Vector3(1.2f, 1.2f, 1.2f), 1f).SetEase(Ease.InQuad).SetLoops(2, LoopType.Yoyo);
 		this._decreasing = true;
@@ -48,11 +48,11 @@ public class SpeedUpController : MonoBehaviour
 		// reset at 5 below.
 		if (this._decreaseDelay == 2 && this._decreasing)
 		{
-			// Each step removes 60 × customeDecreaseBooster seconds, 120 with the default of 2.
-			int num = 60 * this.customeDecreaseBooster;
-			this._parentRoom.TimeEnd = this._parentRoom.TimeEnd.Subtract(new TimeSpan(0, 0, num));
-			this._decreaseCounter += num;
-			// Steps stop once the amount is reached. For example, DecreaseBy 600 removes 600
+			// Each step removes 60 × customDecreaseBooster seconds, 120 with the default of 2.
+			int stepSeconds = 60 * this.customDecreaseBooster;
+			this._parentRoom.TimeEnd = this._parentRoom.TimeEnd.Subtract(new TimeSpan(0, 0, stepSeconds));
+			this._decreaseCounter += stepSeconds;
+			// Steps stop once the amount is reached. For example, decreaseBy 600 removes 600
 			// seconds, and the label shows 600/60 = 10 minutes.
 			if (this._decreaseCounter >= this._decreaseBy)
 			{
@@ -63,8 +63,7 @@ public class SpeedUpController : MonoBehaviour
 				this._minusText.gameObject.SetActive(true);
 				this._minusText.DOKill(false);
 				this._minusText.transform.localScale = Vector3.zero;
-				Tweener tweener = this._minusText.transform.DOScale(Vector3.one, 1f).SetEase(Ease.InOutQuad).SetLoops(2, LoopType.Yoyo);
-				tweener.OnComplete(delegate()
+				this._minusText.transform.DOScale(Vector3.one, 1f).SetEase(Ease.InOutQuad).SetLoops(2, LoopType.Yoyo).OnComplete(delegate()
 				{
 					this._minusText.gameObject.SetActive(false);
 				});
@@ -120,5 +119,5 @@ public class SpeedUpController : MonoBehaviour
 
 	private bool _initialized;
 
-	private int customeDecreaseBooster = 2;
+	private int customDecreaseBooster = 2;
 }
