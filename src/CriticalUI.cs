@@ -16,12 +16,12 @@ public class CriticalUI : MonoBehaviour
 		_width = topRight.x - bottomLeft.x;
 	}
 
-	Vector3[] v = new Vector3[4];
+	Vector3[] _corners = new Vector3[4];
 	void Update ()
 	{
-		_rt.GetWorldCorners(v);
-		float xMax = Mathf.Max(v[0].x, v[1].x, v[2].x, v[3].x);
-		float xMin = Mathf.Min(v[0].x, v[1].x, v[2].x, v[3].x);
+		_rt.GetWorldCorners(_corners);
+		float xMax = Mathf.Max(_corners[0].x, _corners[1].x, _corners[2].x, _corners[3].x);
+		float xMin = Mathf.Min(_corners[0].x, _corners[1].x, _corners[2].x, _corners[3].x);
 		_animator.enabled = xMin <= 0 && xMax >= _width;
 	}
 }

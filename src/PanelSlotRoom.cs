@@ -58,8 +58,8 @@ public class PanelSlotRoom : MonoBehaviour
             _stateText.text = text;
     }
 
-    public void SetSelection(bool enabled)
+    public void SetSelection(bool selected)
     {
-        _selection.SetActive(enabled);
+        _selection.SetActive(selected);
     }
 }

@@ -18,11 +18,11 @@ public class ShopCardsController : MonoBehaviour
     [ContextMenu("ValidateCards")]
     void ValidateCards()
     {
-        var data = Resources.LoadAll<BasketData>("Baskets");
+        var baskets = Resources.LoadAll<BasketData>("Baskets");
         int i = 0;
         foreach(var card in Cards)
         {
-            card.Validate(data[i]);
+            card.Validate(baskets[i]);
             i++;
         }
     }
@@ -31,12 +31,12 @@ public class ShopCardsController : MonoBehaviour
     {
         Cards.ForEach(card =>
         {
-            card.Init(_take, _put);
+            card.Init(OnCardTaken, OnCardPut);
         });
         SetCardValues();
     }
 
-    void _take()
+    void OnCardTaken()
     {
         Slots.ActiveHighlights(true);
     }
@@ -49,9 +49,9 @@ public class ShopCardsController : MonoBehaviour
         });
     }
 
-    void _put(BasketData data)
+    void OnCardPut(BasketData basket)
     {
-        Slots.SetCard(data);
+        Slots.SetCard(basket);
     }
 
 }

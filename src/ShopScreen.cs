@@ -52,14 +52,14 @@ public class ShopScreen : ScreenBase
     /// <summary>
     /// 0 shows boosters, 1 baskets, 2 in-app; any other value leaves all three pages hidden.
     /// </summary>
-    public void SetPage(int i)
+    public void SetPage(int page)
     {
         BasketPage.gameObject.SetActive(false);
         InAppPage.gameObject.SetActive(false);
         BoosterPage.gameObject.SetActive(false);
 
-        if (i == 0) BoosterPage.Show();
-        else if (i == 1) BasketPage.SetActive(true);
-        else if (i == 2) InAppPage.Show();
+        if (page == 0) BoosterPage.Show();
+        else if (page == 1) BasketPage.SetActive(true);
+        else if (page == 2) InAppPage.Show();
     }
 }

@@ -53,12 +53,12 @@ public class SlotData : ScriptableObject
 
     public bool TryBuy()
     {
-        var res = GameValues.TryBuyFromDiamonds(Price);
-        if(res)
+        var paid = GameValues.TryBuyFromDiamonds(Price);
+        if(paid)
         {
             Bought = true;
         }
 
-        return res;
+        return paid;
     }
 }

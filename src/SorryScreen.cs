@@ -8,7 +8,7 @@ public class SorryScreen : MonoBehaviour
     public Transform Essense1;
     public Transform Essense2;
 
-    private bool _essense;
+    private bool _essenceShown;
 
     public void Show()
     {
@@ -19,22 +19,22 @@ public class SorryScreen : MonoBehaviour
 
     public void setEssenseReward()
     {
-        _essense = true;
-        var y = Essense1.position.y;
-        var y2 = Essense2.position.y;
+        _essenceShown = true;
+        var essence1Y = Essense1.position.y;
+        var essence2Y = Essense2.position.y;
         Essense1.gameObject.SetActive(true);
         // Bobs each essence around its start height, the first by 0.15 units and the second by
         // 0.05.
-        Essense1.DOMoveY(y + 0.15f, 0.9f).SetEase(Ease.InOutQuad).SetLoops(-1, LoopType.Yoyo);
+        Essense1.DOMoveY(essence1Y + 0.15f, 0.9f).SetEase(Ease.InOutQuad).SetLoops(-1, LoopType.Yoyo);
         Essense2.gameObject.SetActive(true);
-        Essense2.DOMoveY(y2 + 0.05f, 0.9f).SetEase(Ease.InOutQuad).SetLoops(-1, LoopType.Yoyo);
+        Essense2.DOMoveY(essence2Y + 0.05f, 0.9f).SetEase(Ease.InOutQuad).SetLoops(-1, LoopType.Yoyo);
     }
 
     public void Hide()
     {
         Spirit.rectTransform.DOMoveY(10f, 2f).OnComplete(() => gameObject.SetActive(false));
 
-        if (!_essense) return;
+        if (!_essenceShown) return;
 
         // Stop the endless bobbing first, or it would keep fighting the fly-off move.
         Essense1.DOKill();
