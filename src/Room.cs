@@ -617,7 +617,7 @@ public class Room : MonoBehaviour
         }
 
         TimeStart = DateTime.Now;
-        TimeEnd = TimeStart.AddSeconds(breedTime); ;
+        TimeEnd = TimeStart.AddSeconds(breedTime);
         PlayerPrefs.SetInt(RoomName + " Breeding", 1);
         PlayerPrefs.SetString(RoomName + " TimeEnd", TimeEnd.ToBinary().ToString());
         // This needs both pads filled; a null CurrentCats entry throws here.
@@ -707,7 +707,7 @@ public class Room : MonoBehaviour
             breedTime -= 420;
         }
         TimeStart = DateTime.Now;
-        TimeEnd = TimeStart.AddSeconds(breedTime); ;
+        TimeEnd = TimeStart.AddSeconds(breedTime);
 
         PlayerPrefs.SetInt(RoomName + " Breeding", 1);
         PlayerPrefs.SetString(RoomName + " TimeEnd", TimeEnd.ToBinary().ToString());
